@@ -1,0 +1,12 @@
+namespace pelrilor
+{
+	/// <summary>
+	/// Holds no data or behaviour.
+	/// </summary>
+	public class ASHbRent
+	{
+		public ASHbRent()
+		{
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using Android.Content;
+using Android.Widget;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using System.ComponentModel;
+using Android.Views;
+
+namespace pelrilor.Droid
+{
+    public class MenuDroidCellRenderer : ViewCellRenderer
+    {
+        MenuDroidCell mCell;
+        protected override Android.Views.View GetCellCore(Cell item, Android.Views.View convertView, ViewGroup parent, Context context)
+        {
+            MenuCell cell = (MenuCell)item;
+            System.Console.WriteLine("\t\t" + cell.Category);
+            mCell = convertView as MenuDroidCell;
+            if (mCell == null)
+            {
+                mCell = new MenuDroidCell(context, cell);
+            }
+            else
+            {
+                // A recycled view still carries the handler on the cell it showed before.
+                // Detaching it stops old cells from pushing updates into this view.
+                mCell.mCell.PropertyChanged -= OnMenuCellPropertyChanged;
+            }
+            cell.PropertyChanged += OnMenuCellPropertyChanged;
+            mCell.UpdateCell(cell);
+            return mCell;
+        }
+
+        private void OnMenuCellPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            MenuCell viewModel = (MenuCell)sender;
+
+            if (e.PropertyName == MenuCell.CategoryProperty.PropertyName)
+            {
+                // mCell is the renderer's field, and it always points at the view handed out most
+                // recently. Any property change is therefore written to that view, whichever cell
+                // raised it.
+                mCell.mCategoryTextView.Text = viewModel.Category;
+            }
+            else if (e.PropertyName == MenuCell.ImageFileSourceProperty.PropertyName)
+            {
+                mCell.SetImage(viewModel.ImageFileSource);
+            }
+        }
+    }
+}
