@@ -408,7 +408,7 @@ namespace pelrilor
                     }
                 }
 
-                if (this.mCondition.roomNumberStart != "1" &&
+                if (this.mCondition.roomNumberStart != "1" ||
                     this.mCondition.roomNumberEnd != "不拘")
                 {
                     requestXmlString += "<condition name=\"roomNumberStart\">";
@@ -419,7 +419,7 @@ namespace pelrilor
                     requestXmlString += "</condition>";
                 }
 
-                if (this.mCondition.houseAgeStart != "0" &&
+                if (this.mCondition.houseAgeStart != "0" ||
                     this.mCondition.houseAgeEnd != "不拘")
                 {
                     requestXmlString += "<condition name=\"houseAgeStart\">";

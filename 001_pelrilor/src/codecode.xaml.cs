@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
 using pelrilor.Controls;
-using pelrilor.View;
 
 
 namespace pelrilor

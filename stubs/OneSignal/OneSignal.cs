@@ -1,0 +1,97 @@
+// Stand-in of the OneSignal push SDK (Com.OneSignal): no push service exists here.
+// It keeps what the app registers so a host can deliver a notification later.
+using System;
+using System.Collections.Generic;
+using Com.OneSignal.Abstractions;
+
+namespace Com.OneSignal
+{
+	public class OneSignal
+	{
+		public static OneSignal Current { get; } = new OneSignal();
+
+		public string AppId;
+		public OSInFocusDisplayOption InFocusDisplayType;
+		public Action<OSNotification> NotificationReceived;
+		public Action<OSNotificationOpenedResult> NotificationOpened;
+		public Action<string, string> IdsAvailableCallback;
+		public bool Registered;
+		public Dictionary<string, string> Tags = new Dictionary<string, string>();
+
+		public Builder StartInit(string appId)
+		{
+			AppId = appId;
+			return new Builder(this);
+		}
+
+		public void RegisterForPushNotifications()
+		{
+			Registered = true;
+		}
+
+		public void IdsAvailable(Action<string, string> callback)
+		{
+			IdsAvailableCallback = callback;
+		}
+
+		public void SendTags(Dictionary<string, string> tags)
+		{
+			foreach (var tag in tags)
+				Tags[tag.Key] = tag.Value;
+		}
+
+		public class Builder
+		{
+			OneSignal mOwner;
+
+			public Builder(OneSignal owner)
+			{
+				mOwner = owner;
+			}
+
+			public Builder InFocusDisplaying(OSInFocusDisplayOption option)
+			{
+				mOwner.InFocusDisplayType = option;
+				return this;
+			}
+
+			public Builder HandleNotificationReceived(Action<OSNotification> handler)
+			{
+				mOwner.NotificationReceived = handler;
+				return this;
+			}
+
+			public Builder HandleNotificationOpened(Action<OSNotificationOpenedResult> handler)
+			{
+				mOwner.NotificationOpened = handler;
+				return this;
+			}
+
+			public void EndInit()
+			{
+			}
+		}
+	}
+}
+
+namespace Com.OneSignal.Abstractions
+{
+	public enum OSInFocusDisplayOption { None, InAppAlert, Notification }
+
+	public class OSNotificationPayload
+	{
+		public string title;
+		public string body;
+		public Dictionary<string, object> additionalData;
+	}
+
+	public class OSNotification
+	{
+		public OSNotificationPayload payload = new OSNotificationPayload();
+	}
+
+	public class OSNotificationOpenedResult
+	{
+		public OSNotification notification = new OSNotification();
+	}
+}
