@@ -1,0 +1,65 @@
+using System;
+using System.Net;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace pelrilor.Tests
+{
+	/// <summary>
+	/// Starts the replacement listing server once and points the app at it: the Consts addresses
+	/// directly, the addresses written into the code through the proxy setting.
+	/// </summary>
+	static class Listing
+	{
+		static ListingServer.Server server;
+
+		public static ListingServer.Server Server
+		{
+			get {
+				if (server == null) {
+					server = ListingServer.Server.Start(0);
+					string url = "http://127.0.0.1:" + server.Port;
+					Consts.HOST_01 = url;
+					Consts.BASE_URL_STRING = url + "/app/api/";
+					Consts.BASE_URL_STRING_2 = url + "/media/";
+					Consts.WEB_URL_HOUSE_LIST = url + "/buyHouse/app.aspx";
+					Environment.SetEnvironmentVariable("http_proxy", url);
+					Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1");
+				}
+				return server;
+			}
+		}
+
+		/// <summary>Runs request and gives the payload of the first message sent under that name.</summary>
+		public static T Wait<T>(string message, Action request)
+		{
+			_ = Server;
+			var done = new TaskCompletionSource<T>();
+			var subscriber = new object();
+			MessagingCenter.Subscribe<ASRequestManager, T>(subscriber, message, (s, a) => done.TrySetResult(a));
+			try {
+				request();
+				if (!done.Task.Wait(15000))
+					throw new TimeoutException(message + " was not sent");
+				return done.Task.Result;
+			} finally {
+				MessagingCenter.Unsubscribe<ASRequestManager, T>(subscriber, message);
+			}
+		}
+
+		/// <summary>The same for a message without payload: true when it was sent.</summary>
+		public static bool Wait(string message, Action request, int timeout = 15000)
+		{
+			_ = Server;
+			var done = new TaskCompletionSource<bool>();
+			var subscriber = new object();
+			MessagingCenter.Subscribe<ASRequestManager>(subscriber, message, s => done.TrySetResult(true));
+			try {
+				request();
+				return done.Task.Wait(timeout);
+			} finally {
+				MessagingCenter.Unsubscribe<ASRequestManager>(subscriber, message);
+			}
+		}
+	}
+}
