@@ -709,7 +709,7 @@ namespace pelrilor.Droid
                 }
                 else
                 {
-                    Intent intent = new Intent(this, typeof(ASHouseDetailWebActivity));
+                    Intent intent = new Intent(this, typeof(ASHouseDetailActivity));
                     intent.PutExtra("HouseID", house.uid);
                     intent.PutExtra("CurrentIndex", index);
                     intent.PutExtra("isFromCompare", true);

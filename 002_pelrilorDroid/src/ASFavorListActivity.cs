@@ -174,7 +174,7 @@ namespace pelrilor.Droid
                 var items = mAdapter.GetList();
                 var house = items[pos];
                 ((MainApplication)Application).mHouseDetailSimilarArray = items;
-                Intent intent = new Intent(this, typeof(ASHouseDetailWebActivity));
+                Intent intent = new Intent(this, typeof(ASHouseDetailActivity));
                 intent.PutExtra("HouseID", house.uid);
                 intent.PutExtra("CurrentIndex", pos);
                 intent.PutExtra("prev_page", Intent.GetStringExtra("now_page"));

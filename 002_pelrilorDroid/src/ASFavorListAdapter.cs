@@ -7,6 +7,8 @@ using Android.Views;
 using Android.Widget;
 using Java.Lang;
 using Exception = System.Exception;
+using Object = Java.Lang.Object;
+using String = Java.Lang.String;
 
 namespace pelrilor.Droid
 {

@@ -342,7 +342,7 @@ namespace pelrilor.Droid {
 				List<ASHb> list = mAdapter01.GetList ();
                 ASHb h = list[index];
                 ((MainApplication)this.Application).mHouseDetailSimilarArray = list;
-                Intent intent = new Intent (this, typeof(ASHouseDetailWebActivity));
+                Intent intent = new Intent (this, typeof(ASHouseDetailActivity));
                 intent.PutExtra ("HouseID", h.uid);
 				intent.PutExtra ("CurrentIndex", index);
                 intent.PutExtra("prev_page", Intent.GetStringExtra("now_page"));

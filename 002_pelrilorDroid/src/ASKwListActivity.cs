@@ -123,7 +123,7 @@ namespace pelrilor.Droid
                 var list = mAdapter.GetList();
                 var houseInfo = list[position];
                 ((MainApplication)this.Application).mHouseDetailSimilarArray = list;
-                Intent i = new Intent(this, typeof(ASHouseDetailWebActivity));
+                Intent i = new Intent(this, typeof(ASHouseDetailActivity));
                 i.PutExtra("HouseID", houseInfo.uid);
                 i.PutExtra("CurrentIndex", position);
                 i.PutExtra("prev_page", Intent.GetStringExtra("now_page"));

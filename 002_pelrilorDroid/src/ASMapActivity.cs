@@ -1064,7 +1064,7 @@ namespace pelrilor.Droid
                 ASHb item = list[position];
                 ((MainApplication)Application).mHouseDetailSimilarArray = list;
                 
-                Intent i = new Intent(this, typeof(ASHouseDetailWebActivity));
+                Intent i = new Intent(this, typeof(ASHouseDetailActivity));
                 i.PutExtra("HouseID", item.uid);
                 i.PutExtra("CurrentIndex", position);
                 // This page's now_page becomes the next page's prev_page.

@@ -8,7 +8,7 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Xamarin.Forms;
+using MessagingCenter = Xamarin.Forms.MessagingCenter;
 
 using AndroidX.Fragment.App;
 using AndroidX.AppCompat.App;

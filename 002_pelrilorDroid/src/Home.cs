@@ -47,7 +47,7 @@ namespace pelrilor.Droid
 			// source.
 			if(position == 0){
 				  Console.WriteLine("起始頁:");
-				  loactiondatalist = GetLoactionManager.getLoactionDataList();
+				  loactiondatalist = GetRegionManager.getLoactionDataList();
 			}else{//接第二頁
 				  Console.WriteLine("第二頁:");
 				  loactiondatalist = GetRegionManager2.getLoactionDataList();

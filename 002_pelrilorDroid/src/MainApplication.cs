@@ -1145,7 +1145,7 @@ namespace pelrilor.Droid
 		}
 
 		//販售中心地圖資訊
-		public void DoGetHbStoreRequest(double latitude, double longitude, string activity_id)
+		public void DoGetHbStoreRequest(double latitude, double longitude, string activity_id = "")
 		{
 			try
 			{
