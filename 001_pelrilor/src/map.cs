@@ -98,7 +98,7 @@ namespace pelrilor
 		}
 
 		/// <summary>
-		/// Cuts the name cache back to 150 entries once it is larger. For example, 160 names means
+		/// Cuts the name cache back to the newest 150 entries once it is larger. For example, 160 names means
 		/// 10 removals; names are unique, so each Remove drops exactly one. A removed name is
 		/// treated as new on a later query.
 		/// </summary>
@@ -107,7 +107,7 @@ namespace pelrilor
 			if (list.Count > 150) {				
 				int i = list.Count-150;
 				for (int j = 0; j < i; j++) {
-					string removestr = list [j];
+					string removestr = list [0];
 					list.Remove (removestr);
 				}
 			}
@@ -375,11 +375,11 @@ namespace pelrilor
 				var latitude=node.Element("latitude").Value;
 				var ThumbnailUrl=node.Element("thumbnail").Value;
 
-				// A floorSpace of "30" is shown as "建坪30坪", and the layout gets a leading "|".
+				// A floorSpace of "30坪" is shown as "建坪30坪", and the layout gets a leading "|".
 				veggies.Add(new VeggieViewModel() {
 					Name=title,
 					TotalPrice=totalPrice,
-					FloorSpace="建坪"+floorSpace+"坪",
+					FloorSpace="建坪"+floorSpace.Replace("坪","")+"坪",
 					Layout="|"+layout,
 					Address=address,
 					Image=ThumbnailUrl});

@@ -5,6 +5,7 @@ using Xamarin.Forms.Platform.Android;
 using System.ComponentModel;
 using Android.Views;
 
+[assembly: ExportRenderer(typeof(pelrilor.MenuCell), typeof(pelrilor.Droid.MenuDroidCellRenderer))]
 namespace pelrilor.Droid
 {
     public class MenuDroidCellRenderer : ViewCellRenderer

@@ -1,0 +1,48 @@
+// Example: the host's part for the Xamarin.Forms program: Forms.Init, new App(lat, lng), print the
+// menu rows and the page shown, pick a row, print again. MapPage's pins come from the replacement server.
+using System;
+using System.Linq;
+using pelrilor;
+using Xamarin.Forms;
+using Xamarin.Forms.Maps;
+
+static class Program
+{
+	static void Main()
+	{
+		var server = ListingServer.Server.Start(0);
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
+		Forms.Init(new Android.App.Activity(), null);
+		var page = (MainPageCS)new App(24.1625, 120.6410).MainPage;
+		var menu = ((MasterPageCS)page.Master).ListView;
+		Console.WriteLine("Menu \"" + page.Master.Title + "\":");
+		foreach (MenuCell cell in menu.TemplatedItems)
+			Console.WriteLine("  " + cell.Category + "  " + cell.ImageFileSource);
+		Print(page);
+		foreach (int row in new[] { 1, 0 })
+		{
+			Console.WriteLine("\n> open the menu, pick row " + row);
+			page.IsPresented = true;
+			menu.SelectedItem = menu.ItemsSource.Cast<object>().ElementAt(row);
+			Print(page);
+		}
+		Console.WriteLine("\nMainViewXaml at the same point (not reached from the menu):");
+		foreach (var v in new MainViewXaml(24.1625, 120.6410).veggies)
+			Console.WriteLine("  " + v.Name + "  " + v.TotalPrice + "  " + v.FloorSpace + v.Layout + "  " + v.Address);
+	}
+
+	static void Print(MainPageCS page)
+	{
+		var detail = ((NavigationPage)page.Detail).CurrentPage;
+		Console.WriteLine("Page: " + detail.GetType().Name + " \"" + detail.Title + "\", menu shown: " + page.IsPresented);
+		if (((ContentPage)detail).Content is Map map)
+		{
+			Console.WriteLine("  map centre " + map.VisibleRegion.Center.Latitude + "," + map.VisibleRegion.Center.Longitude + " radius " + map.VisibleRegion.Radius.Kilometers + " km");
+			foreach (var pin in map.Pins)
+				Console.WriteLine("  pin " + pin.Label + " at " + pin.Position.Latitude + "," + pin.Position.Longitude);
+		}
+		else
+			foreach (var label in ((StackLayout)((ContentPage)detail).Content).Children.OfType<Label>())
+				Console.WriteLine("  label \"" + label.Text + "\"");
+	}
+}
