@@ -2,6 +2,7 @@
 // dialogs, manifest attributes), for running the app on Mono.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
@@ -88,7 +89,7 @@ namespace Android.App
 		public Intent Intent { get; set; } = new Intent();
 		// Set by the host before OnCreate.
 		public Application Application { get; set; }
-		public bool IsFinishing { get; private set; }
+		public bool IsFinishing { get; internal set; }
 		// Layout id given to SetContentView(int), and the view tree the host built for it.
 		public int ContentLayoutId { get; private set; }
 		public View ContentView { get; set; }
@@ -96,17 +97,61 @@ namespace Android.App
 		public Intent ResultData { get; private set; }
 		// Last OverridePendingTransition(enter, exit).
 		public int[] PendingTransition { get; private set; }
+		// Lifecycle state the stack brought it to: 0 new, 1 created, 2 started, 3 resumed, -1 destroyed.
+		internal int State { get; private set; }
+		internal Activity Caller;
+		internal int RequestCode = -1;
 
 		public FragmentManager FragmentManager => mFragmentManager ?? (mFragmentManager = new FragmentManager(this));
 		public LayoutInflater LayoutInflater => LayoutInflater.From(this);
 
-		protected virtual void OnCreate(Bundle savedInstanceState) { }
-		protected virtual void OnStart() { }
-		protected virtual void OnResume() { }
-		protected virtual void OnPause() { }
-		protected virtual void OnStop() { }
-		protected virtual void OnDestroy() { }
+		// Like Android, the base methods report to the Application's lifecycle callbacks.
+		protected virtual void OnCreate(Bundle savedInstanceState) => Report(c => c.OnActivityCreated(this, savedInstanceState));
+		protected virtual void OnStart() => Report(c => c.OnActivityStarted(this));
+		protected virtual void OnResume() => Report(c => c.OnActivityResumed(this));
+		protected virtual void OnPause() => Report(c => c.OnActivityPaused(this));
+		protected virtual void OnStop() => Report(c => c.OnActivityStopped(this));
+		protected virtual void OnDestroy() => Report(c => c.OnActivityDestroyed(this));
 		protected virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
+
+		void Report(Action<Application.IActivityLifecycleCallbacks> call)
+		{
+			if (Application != null)
+				foreach (var callback in Application.LifecycleCallbacks.ToArray())
+					call(callback);
+		}
+
+		// Steps the lifecycle up or down to state, fragments following.
+		internal void MoveTo(int state)
+		{
+			while (State < state)
+			{
+				if (State == 0) OnCreate(null);
+				else if (State == 1) OnStart();
+				else OnResume();
+				State++;
+				mFragmentManager?.Sync();
+			}
+			while (State > state && State > 0)
+			{
+				if (State == 3) OnPause();
+				else if (State == 2) OnStop();
+				State--;
+				mFragmentManager?.Sync();
+				if (State == 0)
+				{
+					OnDestroy();
+					State = -1;
+					lock (Dialog.Showing)
+						Dialog.Showing.RemoveAll(d => d.Context == this);
+				}
+			}
+		}
+
+		internal void DeliverResult(Activity finished)
+		{
+			OnActivityResult(finished.RequestCode, finished.ResultCode, finished.ResultData);
+		}
 
 		public virtual void OnBackPressed()
 		{
@@ -171,7 +216,10 @@ namespace Android.App
 
 		public virtual void Finish()
 		{
+			if (IsFinishing)
+				return;
 			IsFinishing = true;
+			ActivityStack.Finish(this);
 		}
 
 		public void OverridePendingTransition(int enterAnim, int exitAnim)
@@ -190,13 +238,15 @@ namespace Android.App
 
 	public class Fragment : Java.Lang.Object
 	{
+		int mState;
+
 		public Activity Activity { get; internal set; }
 		public string Tag { get; internal set; }
 		public int ContainerId { get; internal set; }
 		public bool IsAdded { get; internal set; }
 		public bool IsHidden { get; internal set; }
 		public bool IsDetached { get; internal set; }
-		// The view OnCreateView returned; the host keeps it.
+		// The view OnCreateView returned, in its container while the fragment is attached.
 		public View View { get; set; }
 		public bool IsVisible => IsAdded && !IsHidden && !IsDetached && View != null && View.Visibility == ViewStates.Visible;
 		public FragmentManager FragmentManager => Activity?.FragmentManager;
@@ -211,14 +261,45 @@ namespace Android.App
 		{
 			Activity.StartActivity(intent);
 		}
+
+		// Follows the activity's state: created, view in its container once started, resumed.
+		internal void Sync()
+		{
+			int target = IsAdded && Activity.State > 0 ? Activity.State : 0;
+			if (IsDetached)
+				target = Math.Min(target, 1);
+			for (; mState < target; mState++)
+			{
+				if (mState == 0)
+					OnCreate(null);
+				else if (mState == 1 && View == null)
+				{
+					var container = Activity.FindViewById(ContainerId) as ViewGroup;
+					View = OnCreateView(Activity.LayoutInflater, container, null);
+					if (View != null)
+						container?.AddView(View);
+				}
+				else if (mState == 2)
+					OnResume();
+			}
+			for (; mState > target; mState--)
+			{
+				if (mState == 2)
+					OnStop();
+			}
+			if ((target == 0 || IsDetached) && View != null)
+			{
+				(View.Parent as ViewGroup)?.RemoveView(View);
+				View = null;
+			}
+		}
 	}
 
 	public class FragmentManager : Java.Lang.Object
 	{
 		readonly Activity mActivity;
-		// Added fragments in order; the host runs their lifecycle after a commit.
+		// Added fragments in order.
 		public readonly List<Fragment> Fragments = new List<Fragment>();
-		public event Action<FragmentTransaction> Committed;
 
 		public FragmentManager(Activity activity)
 		{
@@ -250,6 +331,22 @@ namespace Android.App
 			return (T)FindFragmentById(id);
 		}
 
+		// A fragment added by a layout's <fragment> tag, with its view already in the tree.
+		internal void Add(Fragment fragment, int id, View view)
+		{
+			fragment.Activity = mActivity;
+			fragment.ContainerId = id;
+			fragment.IsAdded = true;
+			fragment.View = view;
+			Fragments.Add(fragment);
+		}
+
+		internal void Sync()
+		{
+			foreach (var fragment in Fragments.ToArray())
+				fragment.Sync();
+		}
+
 		internal void Apply(FragmentTransaction transaction)
 		{
 			foreach (var op in transaction.Ops)
@@ -261,6 +358,7 @@ namespace Android.App
 					foreach (var old in Fragments.FindAll(f => f.ContainerId == op.ContainerId))
 					{
 						old.IsAdded = false;
+						old.Sync();
 						Fragments.Remove(old);
 					}
 					fragment.Activity = mActivity;
@@ -274,7 +372,7 @@ namespace Android.App
 				case "show": fragment.IsHidden = false; break;
 				}
 			}
-			Committed?.Invoke(transaction);
+			Sync();
 		}
 	}
 

@@ -2,6 +2,10 @@
 // package and resource types), for running the app on Mono.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using Android.Content.PM;
 using Android.Content.Res;
 using Android.OS;
@@ -20,8 +24,6 @@ namespace Android.Content
 		public const string TelephonyService = "phone";
 		public const string ConnectivityService = "connectivity";
 
-		// The host sees every start request here (intent, request code or -1).
-		public static event Action<Context, Intent, int> StartRequested;
 		static readonly Dictionary<string, SharedPreferences> sPreferences = new Dictionary<string, SharedPreferences>();
 		// System services by name; the host may replace them (location, sensor ...).
 		public static readonly Dictionary<string, Java.Lang.Object> Services = new Dictionary<string, Java.Lang.Object>
@@ -47,6 +49,15 @@ namespace Android.Content
 			}
 		}
 
+		// Clears what the app stored and the permissions it got, as "clear data" in the settings does.
+		public static void ClearData()
+		{
+			lock (sPreferences)
+				sPreferences.Clear();
+			lock (AndroidX.Core.Content.ContextCompat.Granted)
+				AndroidX.Core.Content.ContextCompat.Granted.Clear();
+		}
+
 		public virtual Java.Lang.Object GetSystemService(string name)
 		{
 			if (name == LayoutInflaterService)
@@ -62,7 +73,7 @@ namespace Android.Content
 
 		protected void RequestStart(Intent intent, int requestCode)
 		{
-			StartRequested?.Invoke(this, intent, requestCode);
+			Android.App.ActivityStack.Start(this, intent, requestCode);
 		}
 	}
 
@@ -257,25 +268,81 @@ namespace Android.Content.PM
 
 namespace Android.Content.Res
 {
+	// The app's resources: ids from its Resource class, layouts and values from the Resources
+	// folder copied beside its assembly.
 	public class Resources : Java.Lang.Object
 	{
 		public static readonly Resources System = new Resources();
 
-		// Filled by the host from the app's values (dimension ids in pixels, string arrays).
-		public readonly Dictionary<int, int> DimensionPixels = new Dictionary<int, int>();
-		public readonly Dictionary<int, string[]> TextArrays = new Dictionary<int, string[]>();
+		Type mTable;
+		string mDir;
+		readonly Dictionary<string, string> mStrings = new Dictionary<string, string>();
+		readonly Dictionary<int, string[]> mTextArrays = new Dictionary<int, string[]>();
+		readonly Dictionary<int, int> mDimensionPixels = new Dictionary<int, int>();
 
 		public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
 
+		// The app's Resource class: beside the Application class, found once one exists.
+		Type Table
+		{
+			get
+			{
+				if (mTable != null)
+					return mTable;
+				var app = Android.App.Application.Context.GetType();
+				mTable = app.Assembly.GetType(app.Namespace + ".Resource", true);
+				mDir = Path.Combine(Path.GetDirectoryName(new Uri(app.Assembly.CodeBase).LocalPath), "Resources");
+				foreach (var file in Directory.GetFiles(Path.Combine(mDir, "values"), "*.xml"))
+					foreach (var e in XDocument.Load(file).Root.Elements())
+					{
+						string name = (string)e.Attribute("name");
+						if (e.Name == "string")
+							mStrings[name] = e.Value;
+						else if (e.Name == "string-array")
+							mTextArrays[GetIdentifier(name, "Array", null)] = e.Elements("item").Select(i => i.Value).ToArray();
+						else if (e.Name == "dimen")
+						{
+							float number = float.Parse(new string(e.Value.TakeWhile(c => char.IsDigit(c) || c == '.').ToArray()), CultureInfo.InvariantCulture);
+							mDimensionPixels[GetIdentifier(name, "Dimension", null)] = (int)(e.Value.EndsWith("px") ? number : number * DisplayMetrics.Density);
+						}
+					}
+				return mTable;
+			}
+		}
+
+		// defType is the nested class of Resource: Id, Layout, Array ...
+		public int GetIdentifier(string name, string defType, string defPackage)
+		{
+			var field = Table.GetNestedType(defType)?.GetField(name);
+			return field == null ? 0 : (int)field.GetValue(null);
+		}
+
+		internal XElement GetLayout(int id)
+		{
+			string name = Table.GetNestedType("Layout").GetFields().FirstOrDefault(f => (int)f.GetValue(null) == id)?.Name;
+			if (name == null)
+				throw new ArgumentException("No layout resource 0x" + id.ToString("x"));
+			return XDocument.Load(Path.Combine(mDir, "layout", name + ".xml")).Root;
+		}
+
+		// A literal, or the value of @string/name.
+		internal string Text(string value)
+		{
+			_ = Table;
+			return value != null && value.StartsWith("@string/") ? mStrings[value.Substring(8)] : value;
+		}
+
 		public int GetDimensionPixelSize(int id)
 		{
-			DimensionPixels.TryGetValue(id, out var px);
+			_ = Table;
+			mDimensionPixels.TryGetValue(id, out var px);
 			return px;
 		}
 
 		public string[] GetTextArray(int id)
 		{
-			return TextArrays.TryGetValue(id, out var items) ? items : new string[0];
+			_ = Table;
+			return mTextArrays.TryGetValue(id, out var items) ? items : new string[0];
 		}
 	}
 }

@@ -30,6 +30,19 @@ namespace Android.OS
 
 		public Thread Thread { get; set; } = Thread.CurrentThread;
 
+		// Makes the calling thread the main thread; awaits begun on it resume on this queue.
+		public void Attach()
+		{
+			Thread = Thread.CurrentThread;
+			SynchronizationContext.SetSynchronizationContext(new LooperContext(this));
+		}
+
+		public void Clear()
+		{
+			lock (mQueue)
+				mQueue.Clear();
+		}
+
 		public void Post(Action action, long delayMillis)
 		{
 			lock (mQueue)
@@ -55,6 +68,19 @@ namespace Android.OS
 				count++;
 			}
 		}
+	}
+
+	class LooperContext : SynchronizationContext
+	{
+		readonly Looper mLooper;
+
+		public LooperContext(Looper looper)
+		{
+			mLooper = looper;
+		}
+
+		public override void Post(SendOrPostCallback d, object state) => mLooper.Post(() => d(state), 0);
+		public override SynchronizationContext CreateCopy() => this;
 	}
 
 	public class Handler : Java.Lang.Object

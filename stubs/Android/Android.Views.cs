@@ -2,6 +2,7 @@
 // for running the app on Mono. Views keep their state; the host raises their events.
 using System;
 using System.Collections.Generic;
+using System.Xml.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Util;
@@ -87,7 +88,7 @@ namespace Android.Views
 		public event EventHandler Click;
 		public event EventHandler<FocusChangeEventArgs> FocusChange;
 
-		public bool PerformClick()
+		public virtual bool PerformClick()
 		{
 			if (!Enabled || Click == null)
 				return false;
@@ -199,6 +200,9 @@ namespace Android.Views
 
 		public int ChildCount => mChildren.Count;
 
+		// Whether the screen shows this child (a closed drawer, a pager's other pages are not).
+		public virtual bool Shows(View child) => true;
+
 		public View GetChildAt(int index) => index >= 0 && index < mChildren.Count ? mChildren[index] : null;
 
 		public virtual void AddView(View child)
@@ -271,10 +275,12 @@ namespace Android.Views
 		}
 	}
 
+	// Builds view trees from the app's layout XML: a tag names a stand-in view class (or one of the
+	// app's own views), android:id gives the Resource.Id value; text, visibility and checked are read.
 	public class LayoutInflater : Java.Lang.Object
 	{
-		// Builds the view tree of a layout id; set by the host. Without it a layout is an empty group.
-		public static Func<Context, int, View> Factory;
+		static readonly XNamespace Ns = "http://schemas.android.com/apk/res/android";
+		static Dictionary<string, Type> sTypes;
 
 		LayoutInflater(Context context)
 		{
@@ -295,13 +301,66 @@ namespace Android.Views
 
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
 		{
-			var view = Factory?.Invoke(Context, resource) ?? new Android.Widget.FrameLayout(Context);
+			var view = Build(Android.Content.Res.Resources.System.GetLayout(resource));
 			if (root != null && attachToRoot)
 			{
 				root.AddView(view);
 				return root;
 			}
 			return view;
+		}
+
+		View Build(XElement e)
+		{
+			var res = Android.Content.Res.Resources.System;
+			string id = (string)e.Attribute(Ns + "id");
+			int idValue = id == null ? 0 : res.GetIdentifier(id.Substring(id.IndexOf('/') + 1), "Id", null);
+			if (e.Name.LocalName == "fragment")
+			{
+				var placeholder = new Android.Widget.FrameLayout(Context) { Id = idValue };
+				var fragment = (Android.App.Fragment)Activator.CreateInstance(Find((string)e.Attribute(Ns + "name")));
+				(Context as Android.App.Activity)?.FragmentManager.Add(fragment, idValue, placeholder);
+				return placeholder;
+			}
+			var view = (View)Activator.CreateInstance(Find(e.Name.LocalName), Context, (IAttributeSet)new Attributes());
+			view.Id = idValue;
+			switch ((string)e.Attribute(Ns + "visibility"))
+			{
+			case "invisible": view.Visibility = ViewStates.Invisible; break;
+			case "gone": view.Visibility = ViewStates.Gone; break;
+			}
+			if (view is Android.Widget.TextView text && e.Attribute(Ns + "text") != null)
+				text.Text = res.Text((string)e.Attribute(Ns + "text"));
+			if (view is Android.Widget.CompoundButton button)
+				button.Checked = (string)e.Attribute(Ns + "checked") == "true";
+			if (view is ViewGroup group)
+				foreach (var child in e.Elements())
+					group.AddView(Build(child));
+			return view;
+		}
+
+		// The view (or fragment) class of a tag: by its last name part, the app's own classes for
+		// tags in the app's package.
+		static Type Find(string tag)
+		{
+			var app = Android.App.Application.Context.GetType();
+			if (sTypes == null)
+			{
+				sTypes = new Dictionary<string, Type>();
+				foreach (var type in typeof(View).Assembly.GetTypes())
+					if (typeof(View).IsAssignableFrom(type) || typeof(Android.App.Fragment).IsAssignableFrom(type))
+						sTypes[type.Name] = type;
+			}
+			string name = tag.Substring(tag.LastIndexOf('.') + 1);
+			if (tag.StartsWith(app.Namespace + ".", StringComparison.OrdinalIgnoreCase))
+				return app.Assembly.GetType(app.Namespace + "." + name, true);
+			if (!sTypes.TryGetValue(name, out var found))
+				throw new InvalidOperationException("No view class for <" + tag + ">");
+			return found;
+		}
+
+		class Attributes : Java.Lang.Object, IAttributeSet
+		{
 		}
 	}
 }

@@ -92,6 +92,14 @@ namespace Android.Widget
 
 		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
+		// A tap toggles it (a radio button only checks), then reports the click.
+		public override bool PerformClick()
+		{
+			if (Enabled)
+				Checked = this is RadioButton || !Checked;
+			return base.PerformClick();
+		}
+
 		public class CheckedChangeEventArgs : EventArgs
 		{
 			public CheckedChangeEventArgs(bool isChecked)
@@ -324,22 +332,94 @@ namespace Android.Widget
 
 	public abstract class AdapterView : ViewGroup
 	{
+		protected const int ShownRows = 20;
+
 		IAdapter mAdapter;
+		int mFirstVisiblePosition;
+		bool mLayoutPending;
 
 		public AdapterView(Context context) : base(context) { }
 		public AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
+		// The rows the adapter gave for the shown positions, and their labels (the positions).
+		public readonly List<View> Rows = new List<View>();
+		public readonly List<string> RowLabels = new List<string>();
+
 		public IAdapter RawAdapter
 		{
 			get => mAdapter;
-			set => mAdapter = value;
+			set
+			{
+				if (mAdapter is BaseAdapter old)
+				{
+					old.DataSetChanged -= OnDataSetChanged;
+					old.DataSetInvalidated -= OnDataSetChanged;
+				}
+				mAdapter = value;
+				if (value is BaseAdapter adapter)
+				{
+					adapter.DataSetChanged += OnDataSetChanged;
+					adapter.DataSetInvalidated += OnDataSetChanged;
+				}
+				RequestLayout();
+			}
 		}
 
 		public int SelectedItemPosition { get; protected set; } = -1;
-		public int FirstVisiblePosition { get; set; }
+
+		public int FirstVisiblePosition
+		{
+			get => mFirstVisiblePosition;
+			set
+			{
+				mFirstVisiblePosition = value;
+				RequestLayout();
+			}
+		}
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
 		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
+
+		void OnDataSetChanged(object sender, EventArgs e) => RequestLayout();
+
+		// Like Android, the rows are asked for at the next layout pass, from the main looper.
+		protected void RequestLayout()
+		{
+			if (mLayoutPending)
+				return;
+			mLayoutPending = true;
+			Looper.MainLooper.Post(() =>
+			{
+				mLayoutPending = false;
+				LayoutRows();
+			}, 0);
+		}
+
+		protected virtual void LayoutRows()
+		{
+			var old = StartRows();
+			int count = mAdapter?.Count ?? 0;
+			for (int i = mFirstVisiblePosition; i < count && Rows.Count < ShownRows; i++)
+				AddRow(i.ToString(), view => mAdapter.GetView(i, view, this), old);
+		}
+
+		protected Dictionary<string, View> StartRows()
+		{
+			var old = new Dictionary<string, View>();
+			for (int i = 0; i < Rows.Count; i++)
+				old[RowLabels[i]] = Rows[i];
+			Rows.Clear();
+			RowLabels.Clear();
+			return old;
+		}
+
+		// The row of the same label last time is offered for reuse, as convertView.
+		protected void AddRow(string label, Func<View, View> getView, Dictionary<string, View> old)
+		{
+			old.TryGetValue(label, out var convertView);
+			Rows.Add(getView(convertView));
+			RowLabels.Add(label);
+		}
 
 		public Java.Lang.Object GetItemAtPosition(int position)
 		{
@@ -354,12 +434,14 @@ namespace Android.Widget
 			return true;
 		}
 
-		// Like Android, the selection is reported later, from the main looper.
+		// Like Android, the selection takes effect (and a spinner reports it) at the next layout pass.
 		public void SetSelection(int position)
 		{
 			SelectedItemPosition = position;
-			Looper.MainLooper.Post(() => ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, position)), 0);
+			RequestLayout();
 		}
+
+		protected void RaiseItemSelected(View view, int position) => ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, view, position, position));
 
 		public class ItemClickEventArgs : EventArgs
 		{
@@ -451,9 +533,47 @@ namespace Android.Widget
 		public IOnGroupClickListener GroupClickListener { get; private set; }
 		public readonly HashSet<int> ExpandedGroups = new HashSet<int>();
 
-		public void SetAdapter(BaseExpandableListAdapter adapter) => ExpandableListAdapter = adapter;
 		public void SetOnGroupClickListener(IOnGroupClickListener listener) => GroupClickListener = listener;
-		public bool ExpandGroup(int groupPos) => ExpandedGroups.Add(groupPos);
+
+		public void SetAdapter(BaseExpandableListAdapter adapter)
+		{
+			ExpandableListAdapter = adapter;
+			adapter.DataSetChanged += (sender, e) => RequestLayout();
+			RequestLayout();
+		}
+
+		public bool ExpandGroup(int groupPos)
+		{
+			RequestLayout();
+			return ExpandedGroups.Add(groupPos);
+		}
+
+		// What the host does when the user taps a group row: the listener may take it, else it toggles.
+		public bool PerformGroupClick(int groupPosition)
+		{
+			int i = RowLabels.IndexOf(groupPosition.ToString());
+			if (GroupClickListener?.OnGroupClick(this, i < 0 ? null : Rows[i], groupPosition, groupPosition) == true)
+				return true;
+			if (!ExpandedGroups.Remove(groupPosition))
+				ExpandedGroups.Add(groupPosition);
+			RequestLayout();
+			return true;
+		}
+
+		// Rows are groups ("2") and the children of expanded groups ("2.0").
+		protected override void LayoutRows()
+		{
+			var old = StartRows();
+			var adapter = ExpandableListAdapter;
+			for (int g = 0; adapter != null && g < adapter.GroupCount && Rows.Count < ShownRows; g++)
+			{
+				bool expanded = ExpandedGroups.Contains(g);
+				AddRow(g.ToString(), view => adapter.GetGroupView(g, expanded, view, this), old);
+				int n = expanded ? adapter.GetChildrenCount(g) : 0;
+				for (int c = 0; c < n && Rows.Count < ShownRows; c++)
+					AddRow(g + "." + c, view => adapter.GetChildView(g, c, c == n - 1, view, this), old);
+			}
+		}
 
 		public interface IOnGroupClickListener
 		{
@@ -466,10 +586,36 @@ namespace Android.Widget
 		public Spinner(Context context) : base(context) { }
 		public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
+		int mReportedPosition = -1;
+
+		// Like Android, a new adapter selects its first item.
 		public ISpinnerAdapter Adapter
 		{
 			get => (ISpinnerAdapter)RawAdapter;
-			set => RawAdapter = value;
+			set
+			{
+				RawAdapter = value;
+				SelectedItemPosition = value?.Count > 0 ? 0 : -1;
+				mReportedPosition = -1;
+			}
+		}
+
+		// Shows the selected item and reports a selection that changed since the last report.
+		protected override void LayoutRows()
+		{
+			var old = StartRows();
+			int count = Adapter?.Count ?? 0;
+			if (SelectedItemPosition >= count)
+				SelectedItemPosition = count - 1;
+			int position = SelectedItemPosition;
+			if (position >= 0)
+				AddRow(position.ToString(), view => Adapter.GetView(position, view, this), old);
+			if (position != mReportedPosition)
+			{
+				mReportedPosition = position;
+				if (position >= 0)
+					RaiseItemSelected(Rows[0], position);
+			}
 		}
 	}
 

@@ -2,6 +2,7 @@
 // running the app on Mono.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -28,12 +29,21 @@ namespace AndroidX.Core.App
 {
 	public static class ActivityCompat
 	{
-		// The host answers through Activity.OnRequestPermissionsResult.
-		public static event Action<Activity, string[], int> PermissionsRequested;
-
+		// Like Android, a system dialog asks; the answer reaches Activity.OnRequestPermissionsResult.
 		public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
 		{
-			PermissionsRequested?.Invoke(activity, permissions, requestCode);
+			var dialog = new Android.App.AlertDialog(activity) { Title = "權限要求", Message = string.Join("\n", permissions) };
+			dialog.SetButton("允許", (sender, e) => Answer(activity, permissions, requestCode, Permission.Granted));
+			dialog.SetButton2("拒絕", (sender, e) => Answer(activity, permissions, requestCode, Permission.Denied));
+			Android.OS.Looper.MainLooper.Post(dialog.Show, 0);
+		}
+
+		static void Answer(Activity activity, string[] permissions, int requestCode, Permission result)
+		{
+			if (result == Permission.Granted)
+				lock (AndroidX.Core.Content.ContextCompat.Granted)
+					AndroidX.Core.Content.ContextCompat.Granted.UnionWith(permissions);
+			activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => result).ToArray());
 		}
 	}
 }
@@ -154,6 +164,9 @@ namespace AndroidX.DrawerLayout.Widget
 		public void OpenDrawer(int gravity) => OpenDrawers.Add(gravity);
 		public void CloseDrawer(View drawerView) => OpenDrawers.Remove(drawerView);
 
+		// The first child is the content; the others are drawers, shown while open.
+		public override bool Shows(View child) => GetChildAt(0) == child || OpenDrawers.Contains(child) || OpenDrawers.Any(d => d is int);
+
 		public void SetDrawerLockMode(int lockMode)
 		{
 			LockMode = lockMode;
@@ -185,12 +198,66 @@ namespace AndroidX.ViewPager.Widget
 		public void NotifyDataSetChanged() => DataSetChanged?.Invoke(this, EventArgs.Empty);
 	}
 
+	// Like Android, the shown page and one on each side are instantiated, at the next layout pass.
 	public class ViewPager : ViewGroup
 	{
+		PagerAdapter mAdapter;
+		int mCurrentItem;
+		bool mLayoutPending;
+		readonly Dictionary<int, Java.Lang.Object> mItems = new Dictionary<int, Java.Lang.Object>();
+
 		public ViewPager(Context context) : base(context) { }
 		public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-		public PagerAdapter Adapter { get; set; }
+		public PagerAdapter Adapter
+		{
+			get => mAdapter;
+			set
+			{
+				foreach (var item in mItems)
+					mAdapter.DestroyItem(this, item.Key, item.Value);
+				mItems.Clear();
+				mAdapter = value;
+				value.DataSetChanged += (sender, e) => RequestLayout();
+				RequestLayout();
+			}
+		}
+
+		// Set by the host when the user swipes.
+		public int CurrentItem
+		{
+			get => mCurrentItem;
+			set
+			{
+				mCurrentItem = value;
+				RequestLayout();
+			}
+		}
+
+		public override bool Shows(View child) => mItems.TryGetValue(mCurrentItem, out var item) && mAdapter.IsViewFromObject(child, item);
+
+		void RequestLayout()
+		{
+			if (mLayoutPending)
+				return;
+			mLayoutPending = true;
+			Android.OS.Looper.MainLooper.Post(Populate, 0);
+		}
+
+		void Populate()
+		{
+			mLayoutPending = false;
+			int count = mAdapter?.Count ?? 0;
+			foreach (var item in mItems.ToArray())
+				if (Math.Abs(item.Key - mCurrentItem) > 1 || item.Key >= count)
+				{
+					mAdapter.DestroyItem(this, item.Key, item.Value);
+					mItems.Remove(item.Key);
+				}
+			for (int p = Math.Max(0, mCurrentItem - 1); p < count && p <= mCurrentItem + 1; p++)
+				if (!mItems.ContainsKey(p))
+					mItems[p] = mAdapter.InstantiateItem(this, p);
+		}
 	}
 }
 
