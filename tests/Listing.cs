@@ -17,6 +17,8 @@ namespace pelrilor.Tests
 		{
 			get {
 				if (server == null) {
+					// The server, the app's requests and the waiting tests share one pool.
+					System.Threading.ThreadPool.SetMinThreads(32, 32);
 					server = ListingServer.Server.Start(0);
 					string url = "http://127.0.0.1:" + server.Port;
 					Consts.HOST_01 = url;

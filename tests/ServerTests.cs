@@ -205,7 +205,7 @@ namespace pelrilor.Tests
 			Assert.Equal("H001,H002,H003", string.Join(",", GetRegionManager.getLoactionDataList().Select(l => l.id)));
 			Assert.Equal(880, GetRegionManager.getLoactionDataItem(1).totalPrice);
 			GetRegionManager2.clearlist();
-			GetRegionManager2.GetByLoaction("台北市", "不限", "1000", "3000", "0", "不拘", "住宅", "", "0", "1", "1", "2");
+			GetRegionManager2.GetByLoaction("台北市", "不限", "1000", "3000", "0", "不拘", "住宅", "", "0", "不拘", "1", "不拘");
 			Assert.Equal("H006,H007", string.Join(",", GetRegionManager2.getLoactionDataList().Select(l => l.id).OrderBy(id => id)));
 		}
 

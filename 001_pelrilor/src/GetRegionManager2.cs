@@ -51,14 +51,13 @@ namespace pelrilor
 											@"<condition name=""areaEnd"">" + XmlText(ping2) + "</condition>" +
 												@"<condition name=""function"">" + XmlText(use) +"</condition>"+
 												@"<condition name=""type"">" + XmlText(type) + "</condition>";
-			// Age bounds are left out when roomage1 is "0" or roomage2 is "1"; both checks must
-			// pass for the bounds to be sent.
-			if (!roomage1.Equals ("0") && !roomage2.Equals ("1")) {
+			// Age bounds are left out only when both ends are the form's defaults ("0", "不拘").
+			if (!roomage1.Equals ("0") || !roomage2.Equals ("不拘")) {
 				postString +=@"<condition name=""houseAgeStart"">" + XmlText(roomage1) +"</condition>"+
 												@"<condition name=""houseAgeEnd"">" + XmlText(roomage2) +"</condition>";
 			}
-				// Room bounds are left out when room1 is "1" or room2 is "2".
-				if (!room1.Equals ("1") && !room2.Equals ("2")) {
+				// Room bounds are left out only when both ends are the defaults ("1", "不拘").
+				if (!room1.Equals ("1") || !room2.Equals ("不拘")) {
 					postString +=@"<condition name=""roomNumberStart"">" + XmlText(room1) +"</condition>"+
 						@"<condition name=""roomNumberEnd"">" + XmlText(room2) +"</condition>";
 			           }

@@ -66,6 +66,6 @@ namespace pelrilor
 
 		public static string[] GetRoadSection() { return new string[] { "無路段", "一段", "二段", "三段", "四段", "五段", "六段", "七段", "八段" }; }
 
-		public static string[] GetTransRange() { return new string[] { "不拘", "0-3個月", "0-6個月", "0-12個月", "0-24個月" }; }
+		public static string[] GetTransRange() { return new string[] { "不拘", "1-3個月", "3-6個月", "6-12個月", "12-24個月" }; }
 	}
 }

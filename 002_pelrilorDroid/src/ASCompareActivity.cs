@@ -332,7 +332,8 @@ namespace pelrilor.Droid
 
                     var selectedItem = e.Position;
 
-                    // Default order is the saved order, so it is reloaded rather than sorted.
+                    // Default order is the saved order, so it is reloaded rather than sorted; the
+                    // other orders keep listings that tie in their saved order (OrderBy is stable).
                     if (selectedItem == 0)
                     {
                         //更新資料
@@ -341,42 +342,42 @@ namespace pelrilor.Droid
                     else if (selectedItem == 1)
                     {
                         ComparePriceDecending cpd = new ComparePriceDecending();
-                        mHbHouseList.Sort(cpd);
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, cpd).ToList();
                     }
                     else if (selectedItem == 2)
                     {
                         ComparePrice cp = new ComparePrice();
-                        mHbHouseList.Sort(cp);
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, cp).ToList();
                     }
                     else if (selectedItem == 3)
                     {
                         CompareFloorSpaceDecending cfsd = new CompareFloorSpaceDecending();
-                        mHbHouseList.Sort(cfsd);
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, cfsd).ToList();
                     }
                     else if (selectedItem == 4)
                     {
                         CompareFloorSpace cfs = new CompareFloorSpace();
-                        mHbHouseList.Sort(cfs);
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, cfs).ToList();
                     }
                     else if (selectedItem == 5)
                     {
                         CompareHouseAgeDecending chad = new CompareHouseAgeDecending();
-                        mHbHouseList.Sort(chad);
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, chad).ToList();
                     }
                     else if (selectedItem == 6)
                     {
                         CompareHouseAge cha = new CompareHouseAge();
-                        mHbHouseList.Sort(cha);
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, cha).ToList();
                     }
                     else if (selectedItem == 7)
                     {
                         CompareDiscount cdd = new CompareDiscount();
-                        mHbHouseList.Sort(cdd);
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, cdd).ToList();
                     }
                     else if (selectedItem == 8)
                     {
                         CompareUpdateTime cdt = new CompareUpdateTime();
-                        mHbHouseList.Sort(cdt);
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, cdt).ToList();
                     }
 
                     resetCompareListView();

@@ -113,7 +113,7 @@ namespace pelrilor.Droid
                     i.AddFlags(ActivityFlags.NewTask);
                     i.AddFlags(ActivityFlags.NoAnimation);
                     i.PutExtra("prev_page", "");
-                    i.PutExtra("now_page", Consts.kBdScreenTool);
+                    i.PutExtra("now_page", Consts.kBdScreenHome);
                     StartActivity(i);
                     OverridePendingTransition(Resource.Animation.slide_in_left, Resource.Animation.slide_out_right);
                 };

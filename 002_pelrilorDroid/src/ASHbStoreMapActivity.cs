@@ -105,7 +105,7 @@ namespace pelrilor.Droid
         {
             base.OnStop();
 
-            MessagingCenter.Unsubscribe<ASRequestManager>(this, Consts.N_GET_HB_STORE);
+            MessagingCenter.Unsubscribe<ASRequestManager, List<ASHb>>(this, Consts.N_GET_HB_STORE);
             MessagingCenter.Unsubscribe<ASRequestManager>(this, Consts.N_GET_HOUSES_FAILED);
             HideAllListViews();
         }
@@ -406,7 +406,8 @@ namespace pelrilor.Droid
                     ASHb pivotHb = inputList[0];
                     if (pivotHb.latitude.Equals("") || pivotHb.longitude.Equals(""))
                     {
-                        break;
+                        inputList.RemoveAt(0);
+                        continue;
                     }
 
                     double latitude = Convert.ToDouble(pivotHb.latitude);

@@ -44,6 +44,14 @@ namespace pelrilor.Droid
             ((MainApplication)this.Application).ReportGoogleAnalyticsScreen(Consts.kGaScreenHome, "ASHomeActivity");
         }
 
+        protected override void OnResume()
+        {
+            base.OnResume();
+            // The app is ready once home shows: a push opened before that is handled now.
+            ((MainApplication)this.Application).mIsAppReady = true;
+            ((MainApplication)this.Application).OpenSpecifyVC();
+        }
+
         private void OnItemClick(Object sender, AdapterView.ItemClickEventArgs e)
         {
             switch (e.Position)

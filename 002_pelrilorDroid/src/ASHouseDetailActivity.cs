@@ -160,8 +160,6 @@ namespace pelrilor.Droid
                 }
             });
 
-            // This subscription is not removed in OnStop, unlike the other two, so it stays
-            // registered after the screen stops.
             Xamarin.Forms.MessagingCenter.Subscribe<ASRequestManager, Dictionary<string, string>>(this, Consts.N_GET_VR_LINK_OK, (arg1, arg2) =>
             {
                 // Replies missing either key are ignored; a reply for another listing, or with an
@@ -198,8 +196,9 @@ namespace pelrilor.Droid
         protected override void OnStop()
         {
             base.OnStop();
-            Xamarin.Forms.MessagingCenter.Unsubscribe<ASRequestManager>(this, Consts.N_APPOINTMENT);
-            Xamarin.Forms.MessagingCenter.Unsubscribe<ASRequestManager>(this, Consts.N_GET_OBJECTS_BY_ID);
+            Xamarin.Forms.MessagingCenter.Unsubscribe<ASRequestManager, string>(this, Consts.N_APPOINTMENT);
+            Xamarin.Forms.MessagingCenter.Unsubscribe<ASRequestManager, ASHbHouse>(this, Consts.N_GET_OBJECTS_BY_ID);
+            Xamarin.Forms.MessagingCenter.Unsubscribe<ASRequestManager, Dictionary<string, string>>(this, Consts.N_GET_VR_LINK_OK);
         }
 
         protected override void OnDestroy()
@@ -212,18 +211,21 @@ namespace pelrilor.Droid
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
             // Only a result from the comparison screen, which is opened with
-            // REQUEST_CODE_FROM_HOUSE_DETAIL, switches this screen to another listing.
+            // REQUEST_CODE_FROM_HOUSE_DETAIL, switches to another listing.
             if (resultCode == Result.Ok)
             {
                 if (requestCode == REQUEST_CODE_FROM_HOUSE_DETAIL)
                 {
-                    // A listing picked from the comparison list is no longer part of the message
-                    // sequence, so "next listing" afterwards steps through the similar-listings
-                    // array instead.
-                    isFromMessage = false;
-                    mHouseID = data.GetStringExtra("HouseID");
-                    mCurrentIndex = data.GetIntExtra("CurrentIndex", 0);
-                    ((MainApplication)this.Application).DoGetHouseDetailRequest(mHouseID);
+                    // A listing picked from the comparison list opens as a new screen, outside the
+                    // message sequence: its similar listings and "next listing" then follow the
+                    // comparison list and its index.
+                    Intent intent = new Intent(this, typeof(ASHouseDetailActivity));
+                    intent.PutExtra("HouseID", data.GetStringExtra("HouseID"));
+                    intent.PutExtra("CurrentIndex", data.GetIntExtra("CurrentIndex", 0));
+                    intent.PutExtra("prev_page", Consts.kBdScreenToolCompare);
+                    intent.PutExtra("now_page", Consts.kBdScreenHouseDetail);
+                    StartActivity(intent);
+                    Finish();
                 }
             }
         }
@@ -781,8 +783,7 @@ namespace pelrilor.Droid
         }
 
         /// <summary>
-        /// The back parameter is not used; the dialog only closes itself and never finishes the
-        /// screen.
+        /// With back, the button also closes the screen.
         /// </summary>
         public void ShowAlertView(string message, bool back = false)
         {
@@ -792,6 +793,10 @@ namespace pelrilor.Droid
             dlg.SetMessage(message);
             dlg.SetButton("確定", (sender, args) =>
             {
+                if (back)
+                {
+                    Finish();
+                }
             });
             dlg.Show();
         }

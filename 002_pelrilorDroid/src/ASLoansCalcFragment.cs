@@ -135,6 +135,8 @@ namespace pelrilor.Droid
 
             mTextPriceInDate = header.FindViewById<TextView>(Resource.Id.calcPriceInDate);
             mTextPriceOutDate = header.FindViewById<TextView>(Resource.Id.calcPriceOutDate);
+            mChartViewInDate = header.FindViewById<LoansCalcChartView>(Resource.Id.calcChartInDate);
+            mChartViewOutDate = header.FindViewById<LoansCalcChartView>(Resource.Id.calcChartOutDate);
 
             return header;
         }

@@ -131,6 +131,8 @@ namespace pelrilor.Droid
 						string vQueryName = (mCurPageIndex == 0) ? Consts.COND_BY_LOCATION : Consts.COND_BY_REGION;
 						Intent intent = new Intent (this, typeof (ASQueryActivity));
 						intent.PutExtra ("query_name", vQueryName);
+						intent.PutExtra ("latitude", ASRequestManager.Instance ().mCondition.latitude);
+						intent.PutExtra ("longitude", ASRequestManager.Instance ().mCondition.longitude);
 						StartActivityForResult (intent, REQUEST_CODE_FROM_QUERY);
 					}
 					break;

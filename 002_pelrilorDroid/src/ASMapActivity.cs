@@ -1240,10 +1240,6 @@ namespace pelrilor.Droid
             try {
                 
                 mMap.MapType = GoogleMap.MapTypeNormal;
-                mMap.InfoWindowClick += OnInfoWindowClick;
-                mMap.CameraChange += OnCameraChanged;
-                mMap.MarkerClick += OnMarkerClicked;
-                mMap.MapClick += OnMapClick;
                 
                 LatLng latlng = new LatLng(location.Latitude, location.Longitude);
                 MapMoveAndRequest(latlng);

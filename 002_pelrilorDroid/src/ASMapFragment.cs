@@ -67,6 +67,7 @@ namespace pelrilor.Droid
 			View rootView = inflater.Inflate (Resource.Layout.layout_map, container, false);
 			mListView01 	= rootView.FindViewById<ListView> (Resource.Id.listview01);
 			mListView02 	= rootView.FindViewById<ListView> (Resource.Id.listview02);
+			mMap 			= null;	// a new view holds a new map
 
 			mAdapter01 		= new ASMapHouseAdapter (this.Activity, null);
 
@@ -117,6 +118,7 @@ namespace pelrilor.Droid
 		public void SetQueryName(string name)
 		{
 			mQueryName = name;
+			LoadDefaultCondition("sale");
 		}
 
 		// Region for Map POINT

@@ -200,10 +200,8 @@ namespace pelrilor.Droid
 					//挑出的positon
 					int index = e.Position;
 
-					// e.Position is the row index in the list view and is used to read
-					// loactiondatalist.
-					LoactionData loactionData = loactiondatalist[index];
-					string Id = loactionData.id;
+					// The adapter's rows are in the order shown (sorted or not).
+					string Id = taskList.GetItem(index).ToString();
 					Console.WriteLine("name:" + e.Position.ToString());
                     Intent intent = new Intent(this, typeof(ASHouseDetailActivity));
 					intent.PutExtra("HouseID", Id);

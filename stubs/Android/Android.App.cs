@@ -367,7 +367,8 @@ namespace Android.App
 					fragment.IsAdded = true;
 					Fragments.Add(fragment);
 					break;
-				case "detach": fragment.IsDetached = true; break;
+				// Like Android, each op moves the fragment: detach then attach rebuilds its view.
+				case "detach": fragment.IsDetached = true; fragment.Sync(); break;
 				case "attach": fragment.IsDetached = false; break;
 				case "show": fragment.IsHidden = false; break;
 				}

@@ -1,6 +1,7 @@
 // Stand-in of the Android host's Android.Graphics namespaces (Color, Bitmap, Canvas, Paint ...),
-// for running the app on Mono. Nothing is drawn: a bitmap keeps only its size.
+// for running the app on Mono. A bitmap keeps only its size; a canvas records what is drawn.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 
@@ -149,21 +150,31 @@ namespace Android.Graphics
 		}
 	}
 
+	// Records what is drawn on it, for the host to read back.
 	public class Canvas : Java.Lang.Object
 	{
+		public Canvas()
+		{
+		}
+
 		public Canvas(Bitmap bitmap)
 		{
 			Bitmap = bitmap;
 		}
 
 		public Bitmap Bitmap { get; }
+		public readonly List<string> Drawn = new List<string>();
+
+		static string N(float f) => f.ToString("0.#", CultureInfo.InvariantCulture);
 
 		public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint)
 		{
+			Drawn.Add("rect(" + N(rect.Left) + "," + N(rect.Top) + "," + N(rect.Right) + "," + N(rect.Bottom) + " " + paint.Color + ")");
 		}
 
 		public void DrawText(string text, float x, float y, Paint paint)
 		{
+			Drawn.Add("text('" + text + "' " + N(x) + "," + N(y) + " " + paint.Color + ")");
 		}
 	}
 }

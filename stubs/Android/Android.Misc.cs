@@ -3,7 +3,10 @@
 // (locations, sensor values, addresses) is what the host feeds in.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Android.Content;
 using Android.OS;
 
@@ -135,6 +138,15 @@ namespace Android.Locations
 		{
 			Listeners.Remove(listener);
 		}
+
+		// The host's position: the last fix of both providers, delivered to the listeners.
+		public void SetLocation(double latitude, double longitude)
+		{
+			foreach (var provider in new[] { GpsProvider, NetworkProvider })
+				LastKnown[provider] = new Location(provider) { Latitude = latitude, Longitude = longitude };
+			foreach (var listener in Listeners.ToArray())
+				listener.OnLocationChanged(LastKnown[GpsProvider]);
+		}
 	}
 
 	public class Address : Java.Lang.Object
@@ -146,10 +158,11 @@ namespace Android.Locations
 		public string FeatureName { get; set; }
 	}
 
-	// Looks places up in Gazetteer, which the host fills.
+	// Looks places up in Gazetteer, read from gazetteer.xml beside the program (tests run shadow copies).
 	public class Geocoder : Java.Lang.Object
 	{
-		public static readonly List<Address> Gazetteer = new List<Address>();
+		public static readonly List<Address> Gazetteer = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "gazetteer.xml")).Root.Elements("place")
+			.Select(e => new Address { FeatureName = e.Value, AdminArea = (string)e.Attribute("county"), Locality = (string)e.Attribute("region"), Latitude = (double)e.Attribute("latitude"), Longitude = (double)e.Attribute("longitude") }).ToList();
 
 		public Geocoder(Context context, Java.Util.Locale locale)
 		{
@@ -227,6 +240,14 @@ namespace Android.Hardware
 		public void UnregisterListener(ISensorEventListener listener)
 		{
 			Listeners.Remove(listener);
+		}
+
+		// The host's reading, delivered to the listeners of that sensor type.
+		public void Deliver(SensorType type, params float[] values)
+		{
+			foreach (var listener in new List<KeyValuePair<ISensorEventListener, Sensor>>(Listeners))
+				if (listener.Value.Type == type)
+					listener.Key.OnSensorChanged(new SensorEvent(listener.Value, values));
 		}
 	}
 }

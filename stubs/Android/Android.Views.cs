@@ -152,8 +152,12 @@ namespace Android.Views
 		{
 		}
 
+		// What the view drew last: like Android, it draws again at the next pass after Invalidate.
+		public Canvas Drawing { get; private set; }
+
 		public void Invalidate()
 		{
+			Android.OS.Looper.MainLooper.Post(() => Draw(Drawing = new Canvas()), 0);
 		}
 
 		public virtual View FindViewById(int id)
@@ -329,6 +333,8 @@ namespace Android.Views
 			case "invisible": view.Visibility = ViewStates.Invisible; break;
 			case "gone": view.Visibility = ViewStates.Gone; break;
 			}
+			// A size the layout fixes in dp (match_parent: the screen's); there is no layout pass.
+			view.Layout(0, 0, Px((string)e.Attribute(Ns + "layout_width"), res.DisplayMetrics.WidthPixels), Px((string)e.Attribute(Ns + "layout_height"), res.DisplayMetrics.HeightPixels));
 			if (view is Android.Widget.TextView text && e.Attribute(Ns + "text") != null)
 				text.Text = res.Text((string)e.Attribute(Ns + "text"));
 			if (view is Android.Widget.CompoundButton button)
@@ -337,6 +343,13 @@ namespace Android.Views
 				foreach (var child in e.Elements())
 					group.AddView(Build(child));
 			return view;
+		}
+
+		static int Px(string size, int screen)
+		{
+			if (size == "match_parent" || size == "fill_parent")
+				return screen;
+			return size != null && size.EndsWith("dp") ? (int)(float.Parse(size.Substring(0, size.Length - 2), System.Globalization.CultureInfo.InvariantCulture) * Android.Content.Res.Resources.System.DisplayMetrics.Density) : 0;
 		}
 
 		// The view (or fragment) class of a tag: by its last name part, the app's own classes for

@@ -516,6 +516,17 @@ namespace Android.Widget
 		public int DividerHeight { get; set; }
 
 		public void AddHeaderView(View v) => HeaderViews.Add(v);
+
+		// Header views come first, as rows "h0", "h1" ...
+		protected override void LayoutRows()
+		{
+			base.LayoutRows();
+			for (int h = HeaderViews.Count - 1; h >= 0; h--)
+			{
+				RowLabels.Insert(0, "h" + h);
+				Rows.Insert(0, HeaderViews[h]);
+			}
+		}
 	}
 
 	public class GridView : AbsListView
@@ -560,18 +571,27 @@ namespace Android.Widget
 			return true;
 		}
 
-		// Rows are groups ("2") and the children of expanded groups ("2.0").
+		// Rows are header views ("h0"), groups ("2") and the children of expanded groups ("2.0"),
+		// from the first visible position on.
 		protected override void LayoutRows()
 		{
 			var old = StartRows();
 			var adapter = ExpandableListAdapter;
+			int position = 0;
+			void Add(string label, Func<View, View> getView)
+			{
+				if (position++ >= FirstVisiblePosition)
+					AddRow(label, getView, old);
+			}
+			for (int h = 0; h < HeaderViews.Count; h++)
+				Add("h" + h, view => HeaderViews[h]);
 			for (int g = 0; adapter != null && g < adapter.GroupCount && Rows.Count < ShownRows; g++)
 			{
 				bool expanded = ExpandedGroups.Contains(g);
-				AddRow(g.ToString(), view => adapter.GetGroupView(g, expanded, view, this), old);
+				Add(g.ToString(), view => adapter.GetGroupView(g, expanded, view, this));
 				int n = expanded ? adapter.GetChildrenCount(g) : 0;
 				for (int c = 0; c < n && Rows.Count < ShownRows; c++)
-					AddRow(g + "." + c, view => adapter.GetChildView(g, c, c == n - 1, view, this), old);
+					Add(g + "." + c, view => adapter.GetChildView(g, c, c == n - 1, view, this));
 			}
 		}
 

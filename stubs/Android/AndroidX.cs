@@ -236,6 +236,9 @@ namespace AndroidX.ViewPager.Widget
 
 		public override bool Shows(View child) => mItems.TryGetValue(mCurrentItem, out var item) && mAdapter.IsViewFromObject(child, item);
 
+		// A tap on the pager lands on the page it shows.
+		public override bool PerformClick() => mItems.TryGetValue(mCurrentItem, out var item) && item is View page ? page.PerformClick() : base.PerformClick();
+
 		void RequestLayout()
 		{
 			if (mLayoutPending)

@@ -3,6 +3,7 @@
 // onto the fixed screen of the host.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Android.Content;
 using Android.Gms.Maps.Model;
 using Android.OS;
@@ -155,6 +156,16 @@ namespace Android.Gms.Maps
 		{
 			Markers.Clear();
 			Circles.Clear();
+		}
+
+		// What the host shows: the camera, then each marker by its index.
+		public override string ToString()
+		{
+			var p = CameraPosition;
+			string text = string.Format(CultureInfo.InvariantCulture, "camera {0:0.0000},{1:0.0000} zoom {2}", p.Target.Latitude, p.Target.Longitude, p.Zoom);
+			for (int i = 0; i < Markers.Count; i++)
+				text += string.Format(CultureInfo.InvariantCulture, "\n[marker {0}] '{1}' {2:0.0000},{3:0.0000}", i, Markers[i].Title, Markers[i].Position.Latitude, Markers[i].Position.Longitude);
+			return text;
 		}
 
 		public interface IInfoWindowAdapter

@@ -7,7 +7,7 @@ using Android.OS;
 
 namespace Firebase.Analytics
 {
-	// Records the events it is given.
+	// Records the events it is given and logs their names (to the app's log, as on a device).
 	public class FirebaseAnalytics : Java.Lang.Object
 	{
 		static readonly FirebaseAnalytics sInstance = new FirebaseAnalytics();
@@ -20,6 +20,7 @@ namespace Firebase.Analytics
 		{
 			lock (Events)
 				Events.Add(new KeyValuePair<string, Bundle>(name, parameters));
+			System.Console.WriteLine("FirebaseAnalytics: event " + name);
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace ListingServer
 {
 	public partial class Server
 	{
-		// A 1x1 transparent PNG, sent for every image path.
+		// A 1x1 transparent PNG, sent for every image path (and the static map of the detail page).
 		static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
 		TcpListener listener;
@@ -147,7 +147,7 @@ namespace ListingServer
 		(int, string, byte[]) Route(Request r)
 		{
 			string p = r.Path;
-			if (r.Method == "GET" && Regex.IsMatch(p, @"\.(png|jpe?g|gif)$", RegexOptions.IgnoreCase)) return (200, "image/png", Png);
+			if (r.Method == "GET" && Regex.IsMatch(p, @"\.(png|jpe?g|gif)$|/staticmap$", RegexOptions.IgnoreCase)) return (200, "image/png", Png);
 			if (p.StartsWith("/app/api/")) return Text(Json(p.Substring(9).Trim('/'), r.Body), "application/json");
 			if (p.EndsWith("/log.ashx")) return Log(Dict(Form(r.Body)));
 			if (p.EndsWith("/getRcmd.ashx")) return Text(Rcmd(Form(r.Query)).ToString(), "application/json");

@@ -10,23 +10,20 @@ namespace Com.OneSignal
 	{
 		public static OneSignal Current { get; } = new OneSignal();
 
-		public string AppId;
 		public OSInFocusDisplayOption InFocusDisplayType;
 		public Action<OSNotification> NotificationReceived;
 		public Action<OSNotificationOpenedResult> NotificationOpened;
 		public Action<string, string> IdsAvailableCallback;
-		public bool Registered;
 		public Dictionary<string, string> Tags = new Dictionary<string, string>();
 
 		public Builder StartInit(string appId)
 		{
-			AppId = appId;
 			return new Builder(this);
 		}
 
+		// Permission to show notifications is always given here.
 		public void RegisterForPushNotifications()
 		{
-			Registered = true;
 		}
 
 		public void IdsAvailable(Action<string, string> callback)
@@ -76,7 +73,7 @@ namespace Com.OneSignal
 
 namespace Com.OneSignal.Abstractions
 {
-	public enum OSInFocusDisplayOption { None, InAppAlert, Notification }
+	public enum OSInFocusDisplayOption { None }
 
 	public class OSNotificationPayload
 	{

@@ -39,6 +39,13 @@ namespace AndroidHost
 			{ "dialog", (1, a => Press(string.Join(" ", a))) },
 			{ "back", (0, a => Back()) },
 			{ "launch", (0, a => Launch(a.FirstOrDefault())) },
+			{ "scroll", (2, a => ((AbsListView)Find(a[0])).PerformScroll(Number(a[1]), ScrollState.Idle)) },
+			{ "touch", (1, a => Touch(string.Join(" ", a))) },
+			{ "push", (1, a => Push(a[0], a.Skip(1))) },
+			{ "location", (2, a => ((Android.Locations.LocationManager)Context.Services[Context.LocationService]).SetLocation(Real(a[0]), Real(a[1]))) },
+			{ "marker", (1, a => Map().PerformMarkerClick(Map().Markers.ElementAtOrDefault(Number(a[0])) ?? throw new Usage("no marker " + a[0]))) },
+			{ "camera", (3, a => Map().MoveCamera(Android.Gms.Maps.CameraUpdateFactory.NewLatLngZoom(new Android.Gms.Maps.Model.LatLng(Real(a[0]), Real(a[1])), (float)Real(a[2])))) },
+			{ "sensor", (3, a => ((Android.Hardware.SensorManager)Context.Services["sensor"]).Deliver(Android.Hardware.SensorType.Accelerometer, (float)Real(a[0]), (float)Real(a[1]), (float)Real(a[2]))) },
 		};
 
 		class Usage : Exception
@@ -47,6 +54,10 @@ namespace AndroidHost
 		}
 
 		static int Number(string s) => int.TryParse(s, out var n) ? n : throw new Usage("not a number: " + s);
+		static double Real(string s) => double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d) ? d : throw new Usage("not a number: " + s);
+
+		// The map shown on the screen, for the marker and camera commands (the user's finger on it).
+		static Android.Gms.Maps.GoogleMap Map() => (ActivityStack.Top?.FragmentManager.Fragments.OfType<Android.Gms.Maps.MapFragment>().LastOrDefault(f => f.IsVisible) ?? throw new Usage("no map")).Map;
 
 		// A new process with no stored data: the Application, then the launcher (or the named) activity.
 		public static string Boot(string activity = null) => OnMain(() =>
@@ -195,6 +206,32 @@ namespace AndroidHost
 			}
 		}
 
+		// push received|opened KEY=VALUE...: OneSignal hands the app a notification (title, body,
+		// else additionalData) arriving now, or tapped by the user.
+		static void Push(string how, IEnumerable<string> pairs)
+		{
+			var n = new Com.OneSignal.Abstractions.OSNotification();
+			n.payload.additionalData = new Dictionary<string, object>();
+			foreach (var kv in pairs.Select(p => p.Split(new[] { '=' }, 2)).Where(kv => kv.Length == 2))
+				if (kv[0] == "title") n.payload.title = kv[1];
+				else if (kv[0] == "body") n.payload.body = kv[1];
+				else n.payload.additionalData[kv[0]] = kv[1];
+			var oneSignal = Com.OneSignal.OneSignal.Current;
+			if (how == "received") oneSignal.NotificationReceived(n);
+			else if (how == "opened") oneSignal.NotificationOpened(new Com.OneSignal.Abstractions.OSNotificationOpenedResult { notification = n });
+			else throw new Usage("push received|opened KEY=VALUE...");
+		}
+
+		// touch TEXT (or #TAG): the finger on a shown view without id; as on Android the tap goes up to
+		// the first view that takes clicks.
+		static void Touch(string text)
+		{
+			var roots = Dialog.Showing.Select(d => d.View).Reverse().Append(ActivityStack.Top?.ContentView).Where(r => r != null);
+			var view = roots.SelectMany(Shown).LastOrDefault(v => (v as TextView)?.Text == text || "#" + v.Tag == text) ?? throw new Usage("no shown view " + text);
+			while (view != null && !view.PerformClick())
+				view = view.Parent as View;
+		}
+
 		// A shown view by id name (or number), "name@row" inside a list row: in the open dialog
 		// first, else on the screen.
 		public static View Find(string id)
@@ -229,7 +266,8 @@ namespace AndroidHost
 		static string Value(View view)
 		{
 			string text = (view as TextView)?.Text;
-			return (string.IsNullOrEmpty(text) ? "" : " '" + text + "'") + (view is CompoundButton c ? (c.Checked ? " [x]" : " [ ]") : "") + (view is ViewPager p ? " page " + p.CurrentItem + " of " + p.Adapter?.Count : "") + (view.Enabled ? "" : " (disabled)");
+			return (string.IsNullOrEmpty(text) ? "" : " '" + text + "'") + (view is CompoundButton c ? (c.Checked ? " [x]" : " [ ]") : "") + (view is ViewPager p ? " page " + p.CurrentItem + " of " + p.Adapter?.Count : "") + (view.Enabled ? "" : " (disabled)")
+				+ (view.X != 0 || view.Y != 0 ? " at " + view.X + "," + view.Y : "") + (view.Drawing == null ? "" : " drew " + string.Join(" ", view.Drawing.Drawn));
 		}
 
 		// The screen: the shown activity's views with an id or a text, list rows under their list,
@@ -269,6 +307,9 @@ namespace AndroidHost
 			string value = Value(view);
 			if (view.Id != 0 || value != "")
 				sb.Append(' ', 2 * depth++).AppendLine((view.Id != 0 ? Name(view.Id) + ": " : "") + view.GetType().Name + value);
+			if (ActivityStack.Top?.FragmentManager.Fragments.Find(f => f.View == view) is Android.Gms.Maps.MapFragment map)
+				foreach (var line in map.Map.ToString().Split('\n'))
+					sb.Append(' ', 2 * depth).AppendLine(line);
 			if (view is AdapterView list)
 				for (int i = 0; i < list.Rows.Count; i++)
 					sb.Append(' ', 2 * depth).AppendLine("[" + list.RowLabels[i] + "]" + string.Concat(Shown(list.Rows[i]).Select(v => (Value(v) == "" ? "" : (v.Id != 0 ? " " + Name(v.Id) : "") + Value(v)))));

@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Widget;
+using Com.OneSignal;
+using Com.OneSignal.Abstractions;
+using Firebase.Analytics;
+using pelrilor.Droid;
+using Xunit;
+using static pelrilor.Tests.HostDriver;
+
+namespace pelrilor.Tests
+{
+	/// <summary>News, recommendations, push notifications and analytics, in the stand-in host.</summary>
+	[Collection("host")]
+	public class NewsPushTests
+	{
+		static Android.Content.Intent Shown => ActivityStack.Top.Intent;
+
+		static int Rows(string list) => View<ListView>(list).Adapter?.Count ?? 0;
+
+		// The Firebase events logged since mark: (name, the value of key).
+		static List<(string, string)> Events(int mark, string key) =>
+			FirebaseAnalytics.GetInstance(null).Events.Skip(mark).Select(e => (e.Key, e.Value.GetString(key))).ToList();
+
+		static int Mark => FirebaseAnalytics.GetInstance(null).Events.Count;
+
+		[Fact]
+		public void NewsListsTheMessagesAndAMessageOpensItsListing()
+		{
+			Home();
+			Run("tap menu");
+			Run("pick menu_list 2");
+			Until(() => Rows("message_list") == 4);
+			// Messages of the last 365 days, newest first.
+			Assert.Contains("  推薦：逢甲急售公寓'\n", Run("show"));
+			Run("pick message_list 1");
+			Assert.Equal(("ASNewsListActivity > ASHouseDetailActivity", "H002", true, 1), (Stack, Shown.GetStringExtra("HouseID"), Shown.GetBooleanExtra("isFromMessage", false), Shown.GetIntExtra("CurrentIndex", -1)));
+			Assert.Equal("H003,H002,H006,H007", string.Join(",", MainApp.mHouseDetailNotifyArray.Select(n => n.objectID)));
+			Until(() => { lock (Listing.Server) return Listing.Server.Users.Values.Any(u => u.ContainsKey("cleaned_new_message")); });
+		}
+
+		[Fact]
+		public void RecommendationsListTheSuggestConditionsListingsAndARowOpensIt()
+		{
+			Home();
+			var cond = new ASCondition(Consts.COND_BY_REGION) { county = "台中市", region = "西屯區", priceEnd = "1500" };
+			cond.regionDataArray.Add(new ASCheckboxData { title = "西屯區", isOn = true });
+			MainApp.SaveSuggestCondition(cond);
+			Run("tap menu");
+			Run("pick menu_list 4");
+			Until(() => Rows("push_list") == 2);
+			string screen = Run("show");
+			Assert.Contains("push_num: TextView '2'", screen);
+			Assert.Contains("tvTitle '逢甲急售公寓'", screen);
+			Run("pick push_list 1");
+			Assert.Equal(("ASPushActivity > ASHouseDetailActivity", 1), (Stack, Shown.GetIntExtra("CurrentIndex", -1)));
+			Assert.Equal(MainApp.mHouseDetailSimilarArray[1].uid, Shown.GetStringExtra("HouseID"));
+		}
+
+		[Fact]
+		public void PushInTheForegroundShowsADialogAndAnOpenedOneItsPage()
+		{
+			Home();
+			Assert.Contains("dialog: '公告' '系統維護' [關閉]\n", Run("push received type=public title=公告 body=系統維護"));
+			Run("dialog 關閉");
+			Assert.Contains("dialog: '新物件' '有新物件' [轉入畫面][關閉]", Run("push received type=search title=新物件 body=有新物件"));
+			Run("dialog 轉入畫面");
+			Assert.Equal(("ASPushActivity", true), (Stack, MainApp.GoToPushNext));
+
+			// Ready (the home page has been shown): an opened activity push shows that activity.
+			int mark = Mark;
+			Run("push opened type=activity activityid=2");
+			Assert.Equal(("ASNewsListActivity", "activity", "2"), (Stack, Shown.GetStringExtra("PushType"), Shown.GetStringExtra("AutoPushUid")));
+			Until(() => Rows("act_list") == 2);
+			Assert.Contains("dialog: '台北看屋日' '2027/01/09 10:00-17:00\n台北市大安區忠孝東路四段150號\n\n大安區精選物件帶看。' [確認]", Run("show"));
+			Assert.Contains(("td_app_push", Consts.kGaEventLabelActivity), Events(mark, "open_notification"));
+			Assert.Equal("活動訊息", View<TextView>("barTitleText").Text);
+		}
+
+		[Fact]
+		public void PagesReportTheirScreenAndTheirEncryptedPageViewReachesTheServer()
+		{
+			Home();
+			int mark = Mark;
+			Run("tap menu");
+			Run("pick menu_list 2");
+			Assert.Contains(("td_app_navbar_sidebar", "最新訊息"), Events(mark, "menu"));
+			Assert.Contains(("screen_view", Consts.kGaScreenNewMessage), Events(mark, "screen_name"));
+			// The app's own key reads the log back: page, previous page, time, device.
+			Until(() => PageViews().Any(p => p.StartsWith("url=" + Consts.kBdScreenNewMessage + "&")));
+			string log = PageViews().Last(p => p.StartsWith("url=" + Consts.kBdScreenNewMessage + "&"));
+			Assert.Matches("^url=最新訊息&referrer=None&t=[0-9]+&deviceid=unknown$", log);
+		}
+
+		static List<string> PageViews()
+		{
+			lock (Listing.Server.ReceivedLogs)
+				return Listing.Server.ReceivedLogs.Where(l => l["LogType"] == "pageview" && l["iv"] == Consts.AES_IV).Select(l => MainApplication.DecryptAES(l["Pvdata"])).ToList();
+		}
+
+		[Fact]
+		public void OpenedPushRoutesByType()
+		{
+			Home();
+			var routes = new[] {
+				("type=article", "ASNewsListActivity", Consts.kGaEventLabelArticle),
+				("type=favorite", "ASHomeActivity", Consts.kGaEventLabelFavorite),
+				("type=search", "ASPushActivity", Consts.kGaEventLabelSearch),
+				("type=user_query_area objectId=H003", "ASPushActivity", Consts.kGaEventLabelUserQueryArea),
+				("type=new_message", "ASPushActivity", Consts.kGaEventLabelNewMessage),
+				("type=public", "ASPushActivity", Consts.kGaEventLabelPublic) };
+			foreach (var (data, page, label) in routes)
+			{
+				var shown = ActivityStack.Top;
+				int mark = Mark;
+				Run("push opened " + data);
+				Assert.Equal(page, Stack);
+				// public and new_message open nothing; the others reopen their page.
+				Assert.Equal(label == Consts.kGaEventLabelNewMessage || label == Consts.kGaEventLabelPublic, shown == ActivityStack.Top);
+				Assert.Equal(label, Events(mark, "open_notification").Single(e => e.Item1 == "td_app_push").Item2);
+				Assert.Null(MainApp.mAdditionalData);
+			}
+			Assert.Equal("H003", MainApp.mHbObjectId);
+			Run("push opened type=search");
+			Assert.Equal("", MainApp.mHbObjectId);
+		}
+
+		[Fact]
+		public void OpenedBeforeTheAppIsReadyWaitsAndInTheBackgroundNothingShows()
+		{
+			Start("ASNewsListActivity");
+			Run("push opened type=search");
+			Assert.Equal(("ASNewsListActivity", "search"), (Stack, MainApp.mAdditionalData["type"]));
+			// The home page, once shown, handles what was kept.
+			Run("back");
+			Run("launch");
+			Run("pick viewpager 3");
+			Run("tap imgbtnNext");
+			Assert.Equal("ASPushActivity", Stack);
+			Assert.Null(MainApp.mAdditionalData);
+
+			Run("back");
+			Assert.DoesNotContain("dialog:", Run("push received type=search title=新物件 body=有新物件"));
+		}
+
+		[Fact]
+		public void IdsAvailableKeepsThePlayerIdThenSendsTheTags()
+		{
+			Home();
+			OneSignal.Current.Tags.Clear();
+			Do(() => OneSignal.Current.IdsAvailableCallback("p-1", null));
+			Assert.Equal("", MainApp.LoadOneSignalPlayerId());
+			Do(() => OneSignal.Current.IdsAvailableCallback("p-2", "token-2"));
+			Assert.Equal("p-2", MainApp.LoadOneSignalPlayerId());
+			Until(() => OneSignal.Current.Tags.ContainsKey("os"));
+			Assert.Equal("android", OneSignal.Current.Tags["os"]);
+			Assert.Equal(OSInFocusDisplayOption.None, OneSignal.Current.InFocusDisplayType);
+		}
+	}
+}
