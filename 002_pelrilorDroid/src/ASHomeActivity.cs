@@ -16,9 +16,6 @@ namespace pelrilor.Droid
     {
         private string[] mTitles = { "地圖搜尋", "區域搜尋", "所在地行情", "區域行情", "生活圈搜尋" };
 
-        private DrawerLayout mDrawer;
-        private RelativeLayout mMenuView;
-        private ListView mMenuListView;
 
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
         {
@@ -29,8 +26,7 @@ namespace pelrilor.Droid
             listView.Adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleListItem1, mTitles);
             listView.ItemClick += OnItemClick;
 
-            InitNavigationBarItems("首頁");
-            InitMenuDrawer();
+            InitMenu(this, "首頁");
 
             BigData bd = new BigData(Consts.kBdLogType_PageView, "");
             bd.prev_page = Intent.GetStringExtra("prev_page");
@@ -91,42 +87,41 @@ namespace pelrilor.Droid
             OverridePendingTransition(Resource.Animation.pull_in_right, Resource.Animation.push_out_left);
         }
 
-        private void InitMenuDrawer()
+        /// <summary>
+        /// The nav bar title and the side menu of a menu page: the menu button opens and closes the
+        /// drawer, a row opens its page through MainApplication, the current row only closes it.
+        /// </summary>
+        public static void InitMenu(Activity activity, string title)
         {
-            mDrawer = (DrawerLayout)FindViewById(Resource.Id.drawer_layout);
-            mMenuView = (RelativeLayout)FindViewById(Resource.Id.menu_view);
-            mMenuListView = (ListView)FindViewById(Resource.Id.menu_list);
-            mMenuListView.Adapter = new ASMenuAdapter(this);
-            mMenuListView.ItemClick += OnMenuItemClick;
-        }
-
-        private void OnMenuItemClick(Object sender, AdapterView.ItemClickEventArgs e)
-        {
-            if (e.Position == ((MainApplication)this.Application).CurPageIndex)
+            MainApplication app = (MainApplication)activity.Application;
+            DrawerLayout drawer = (DrawerLayout)activity.FindViewById(Resource.Id.drawer_layout);
+            RelativeLayout menuView = (RelativeLayout)activity.FindViewById(Resource.Id.menu_view);
+            ListView menuListView = (ListView)activity.FindViewById(Resource.Id.menu_list);
+            menuListView.Adapter = new ASMenuAdapter(activity);
+            menuListView.ItemClick += (sender, e) =>
             {
-                mDrawer.CloseDrawer(mMenuView);
-            }
-            else
-            {
-                ((MainApplication)this.Application).OnMenuItemClick(this, e.Position);
-            }
-        }
-
-        private void InitNavigationBarItems(string title)
-        {
-            TextView textView = (TextView)FindViewById(Resource.Id.barTitleText);
-            textView.Text = title;
-            ImageButton btnMenu = (ImageButton)FindViewById(Resource.Id.menu);
-            btnMenu.Click += (sender, e) =>
-            {
-                if (mDrawer.IsDrawerOpen(mMenuView))
+                if (e.Position == app.CurPageIndex)
                 {
-                    mDrawer.CloseDrawer(mMenuView);
+                    drawer.CloseDrawer(menuView);
                 }
                 else
                 {
-                    mDrawer.OpenDrawer(mMenuView);
-                    ((MainApplication)this.Application).ReportGoogleAnalyticsScreen("SideNavbar", "DrawerLayout");
+                    app.OnMenuItemClick(activity, e.Position);
+                }
+            };
+
+            ((TextView)activity.FindViewById(Resource.Id.barTitleText)).Text = title;
+            ImageButton btnMenu = (ImageButton)activity.FindViewById(Resource.Id.menu);
+            btnMenu.Click += (sender, e) =>
+            {
+                if (drawer.IsDrawerOpen(menuView))
+                {
+                    drawer.CloseDrawer(menuView);
+                }
+                else
+                {
+                    drawer.OpenDrawer(menuView);
+                    app.ReportGoogleAnalyticsScreen("SideNavbar", "DrawerLayout");
                 }
             };
         }

@@ -2,7 +2,6 @@ using System;
 using Android.App;
 using Android.Views;
 using Android.Widget;
-using AndroidX.DrawerLayout.Widget;
 
 namespace pelrilor.Droid
 {
@@ -13,9 +12,6 @@ namespace pelrilor.Droid
 	[Activity(Label = "ASNewsListActivity", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class ASNewsListActivity : Activity
     {
-        private DrawerLayout mDrawer;
-        private RelativeLayout mMenuView;
-        private ListView mMenuListView;
 
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
         {
@@ -23,8 +19,7 @@ namespace pelrilor.Droid
             SetContentView(Resource.Layout.activity_as_news_list);
 
             bool isActivity = Intent.GetStringExtra("PushType") == "activity";
-            InitNavigationBarItems(isActivity ? "活動訊息" : "最新訊息");
-            InitMenuDrawer();
+            ASHomeActivity.InitMenu(this, isActivity ? "活動訊息" : "最新訊息");
 
             FragmentTransaction transaction = FragmentManager.BeginTransaction();
             if (isActivity)
@@ -48,46 +43,6 @@ namespace pelrilor.Droid
         {
             base.OnStart();
             ((MainApplication)this.Application).ReportGoogleAnalyticsScreen(Consts.kGaScreenNewMessage, "ASNewsListActivity");
-        }
-
-        private void InitMenuDrawer()
-        {
-            mDrawer = (DrawerLayout)FindViewById(Resource.Id.drawer_layout);
-            mMenuView = (RelativeLayout)FindViewById(Resource.Id.menu_view);
-            mMenuListView = (ListView)FindViewById(Resource.Id.menu_list);
-            mMenuListView.Adapter = new ASMenuAdapter(this);
-            mMenuListView.ItemClick += OnMenuItemClick;
-        }
-
-        private void OnMenuItemClick(Object sender, AdapterView.ItemClickEventArgs e)
-        {
-            if (e.Position == ((MainApplication)this.Application).CurPageIndex)
-            {
-                mDrawer.CloseDrawer(mMenuView);
-            }
-            else
-            {
-                ((MainApplication)this.Application).OnMenuItemClick(this, e.Position);
-            }
-        }
-
-        private void InitNavigationBarItems(string title)
-        {
-            TextView textView = (TextView)FindViewById(Resource.Id.barTitleText);
-            textView.Text = title;
-            ImageButton btnMenu = (ImageButton)FindViewById(Resource.Id.menu);
-            btnMenu.Click += (sender, e) =>
-            {
-                if (mDrawer.IsDrawerOpen(mMenuView))
-                {
-                    mDrawer.CloseDrawer(mMenuView);
-                }
-                else
-                {
-                    mDrawer.OpenDrawer(mMenuView);
-                    ((MainApplication)this.Application).ReportGoogleAnalyticsScreen("SideNavbar", "DrawerLayout");
-                }
-            };
         }
     }
 }

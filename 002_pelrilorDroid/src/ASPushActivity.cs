@@ -4,7 +4,6 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using AndroidX.DrawerLayout.Widget;
 
 namespace pelrilor.Droid
 {
@@ -20,9 +19,6 @@ namespace pelrilor.Droid
         private ASHouseListAdapter mAdapter;
         private bool mIsFirst = true;
 
-        private DrawerLayout mDrawer;
-        private RelativeLayout mMenuView;
-        private ListView mMenuListView;
 
         protected override void OnCreate(Android.OS.Bundle savedInstanceState)
         {
@@ -37,8 +33,7 @@ namespace pelrilor.Droid
             mListView.Adapter = mAdapter;
             mListView.ItemClick += OnItemClick;
 
-            InitNavigationBarItems("智能推薦");
-            InitMenuDrawer();
+            ASHomeActivity.InitMenu(this, "智能推薦");
 
             BigData bd = new BigData(Consts.kBdLogType_PageView, "");
             bd.prev_page = Intent.GetStringExtra("prev_page");
@@ -116,46 +111,6 @@ namespace pelrilor.Droid
             intent.PutExtra("prev_page", Intent.GetStringExtra("now_page"));
             intent.PutExtra("now_page", Consts.kBdScreenHouseDetail);
             StartActivity(intent);
-        }
-
-        private void InitMenuDrawer()
-        {
-            mDrawer = (DrawerLayout)FindViewById(Resource.Id.drawer_layout);
-            mMenuView = (RelativeLayout)FindViewById(Resource.Id.menu_view);
-            mMenuListView = (ListView)FindViewById(Resource.Id.menu_list);
-            mMenuListView.Adapter = new ASMenuAdapter(this);
-            mMenuListView.ItemClick += OnMenuItemClick;
-        }
-
-        private void OnMenuItemClick(Object sender, AdapterView.ItemClickEventArgs e)
-        {
-            if (e.Position == ((MainApplication)this.Application).CurPageIndex)
-            {
-                mDrawer.CloseDrawer(mMenuView);
-            }
-            else
-            {
-                ((MainApplication)this.Application).OnMenuItemClick(this, e.Position);
-            }
-        }
-
-        private void InitNavigationBarItems(string title)
-        {
-            TextView textView = (TextView)FindViewById(Resource.Id.barTitleText);
-            textView.Text = title;
-            ImageButton btnMenu = (ImageButton)FindViewById(Resource.Id.menu);
-            btnMenu.Click += (sender, e) =>
-            {
-                if (mDrawer.IsDrawerOpen(mMenuView))
-                {
-                    mDrawer.CloseDrawer(mMenuView);
-                }
-                else
-                {
-                    mDrawer.OpenDrawer(mMenuView);
-                    ((MainApplication)this.Application).ReportGoogleAnalyticsScreen("SideNavbar", "DrawerLayout");
-                }
-            };
         }
     }
 }
