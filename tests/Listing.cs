@@ -1,13 +1,11 @@
 using System;
-using System.Net;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace pelrilor.Tests
 {
 	/// <summary>
-	/// Starts the replacement listing server once and points the app at it: the Consts addresses
-	/// directly, the addresses written into the code through the proxy setting.
+	/// Starts the replacement listing server once, as the host's start command does.
 	/// </summary>
 	static class Listing
 	{
@@ -19,14 +17,7 @@ namespace pelrilor.Tests
 				if (server == null) {
 					// The server, the app's requests and the waiting tests share one pool.
 					System.Threading.ThreadPool.SetMinThreads(32, 32);
-					server = ListingServer.Server.Start(0);
-					string url = "http://127.0.0.1:" + server.Port;
-					Consts.HOST_01 = url;
-					Consts.BASE_URL_STRING = url + "/app/api/";
-					Consts.BASE_URL_STRING_2 = url + "/media/";
-					Consts.WEB_URL_HOUSE_LIST = url + "/buyHouse/app.aspx";
-					Environment.SetEnvironmentVariable("http_proxy", url);
-					Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1");
+					server = AndroidHost.Program.StartServer(0);
 				}
 				return server;
 			}

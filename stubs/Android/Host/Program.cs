@@ -7,7 +7,7 @@ using pelrilor;
 
 namespace AndroidHost
 {
-	static class Program
+	public static class Program
 	{
 		static void Main(string[] args)
 		{
@@ -21,18 +21,28 @@ namespace AndroidHost
 			Console.OutputEncoding = Console.InputEncoding = new UTF8Encoding(false);
 			var screen = Console.Out;
 			Console.SetOut(Console.Error);
-			string url = "http://127.0.0.1:" + ListingServer.Server.Start(port).Port;
+			screen.WriteLine("listing server: http://127.0.0.1:" + StartServer(port).Port);
+			screen.Write(Host.Boot(activity));
+			string line;
+			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+				screen.Write(Host.Run(line));
+		}
+
+		/// <summary>
+		/// Starts the replacement listing server and points the app at it: the Consts addresses
+		/// directly, the addresses written into the code through the proxy setting.
+		/// </summary>
+		public static ListingServer.Server StartServer(int port)
+		{
+			var server = ListingServer.Server.Start(port);
+			string url = "http://127.0.0.1:" + server.Port;
 			Consts.HOST_01 = url;
 			Consts.BASE_URL_STRING = url + "/app/api/";
 			Consts.BASE_URL_STRING_2 = url + "/media/";
 			Consts.WEB_URL_HOUSE_LIST = url + "/buyHouse/app.aspx";
 			Environment.SetEnvironmentVariable("http_proxy", url);
 			Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1");
-			screen.WriteLine("listing server: " + url);
-			screen.Write(Host.Boot(activity));
-			string line;
-			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
-				screen.Write(Host.Run(line));
+			return server;
 		}
 	}
 }
