@@ -115,8 +115,35 @@ namespace pelrilor.Tests
 
 			Run("marker 0");
 			Run("pick listView02 1");
-			Assert.Equal("ASHomeActivity > ASMapActivity > ASHouseDetailActivity", Stack);
+			Assert.Equal("ASHomeActivity > ASHouseListActivity > ASMapActivity > ASHouseDetailActivity", Stack);
 			Assert.Equal("H007", Top.Intent.GetStringExtra("HouseID"));
+		}
+
+		[Fact]
+		public void TheMapsListButtonListsTheListingsOrTransactionsWithinTheMapsDistance()
+		{
+			Home();
+			Run("location 24.1500 120.6350");
+			Open(0);
+			Until(() => (Top as ASMapActivity)?.mGroups.Count == 3);
+			Run("tap btn_list");
+			// Within 2.5 km of the map's centre: H002 is 3.4 km away.
+			Assert.Contains("txt_count: TextView '4'", Answer("地圖搜尋"));
+			Assert.Equal("H004,H003,H001,H005", Uids("as_house_list_view"));
+			Run("pick as_house_list_view 1");
+			Assert.Equal("H003", Top.Intent.GetStringExtra("HouseID"));
+			Run("back");
+			Run("tap btn_map");
+			Assert.Equal("ASHomeActivity > ASHouseListActivity > ASMapActivity", Stack);
+			Run("tap btn_back2");
+
+			Open(2);
+			Until(() => (Top as ASMapActivity)?.mGroups.Count > 0);
+			Run("tap btn_list");
+			string list = Answer("所在地行情");
+			Assert.Contains("txt_count: TextView '3'", list);
+			Assert.Contains("textViewAddress '台中市南屯區公益路二段480號'", list);
+			Assert.DoesNotContain("福星路", list);
 		}
 
 		[Fact]

@@ -60,9 +60,9 @@ namespace pelrilor.Tests
 		{
 			Home();
 			var entries = new[] {
-				("ASMapActivity", Consts.COND_BY_LOCATION, "sale", Consts.kBdScreenMapNormal),
+				("ASHouseListActivity", Consts.COND_BY_LOCATION, "sale", Consts.kBdScreenMapNormal),
 				("ASHouseListActivity", Consts.COND_BY_REGION, "sale", Consts.kBdScreenMapArea),
-				("ASMapActivity", Consts.COND_BY_LOCATION, "price", Consts.kBdScreenMapNormalPrice),
+				("ASHouseListActivity", Consts.COND_BY_LOCATION, "price", Consts.kBdScreenMapNormalPrice),
 				("ASHouseListActivity", Consts.COND_BY_REGION, "price", Consts.kBdScreenMapAreaPrice),
 				("ASLivingAreaQueryActivity", null, null, Consts.kBdScreenLivingQuery) };
 			for (int i = 0; i < entries.Length; i++)

@@ -53,17 +53,18 @@ namespace pelrilor.Droid
             switch (e.Position)
             {
                 case 0:
-                    OpenSearch(typeof(ASMapActivity), Consts.COND_BY_LOCATION, "sale", Consts.kBdScreenMapNormal);
+                    // The list opens its map first; the map's list button shows the map's search.
+                    OpenSearch(Consts.COND_BY_LOCATION, "sale", Consts.kBdScreenMapNormal);
                     break;
                 case 1:
                     // The list opens the query page first, then searches.
-                    OpenSearch(typeof(ASHouseListActivity), Consts.COND_BY_REGION, "sale", Consts.kBdScreenMapArea);
+                    OpenSearch(Consts.COND_BY_REGION, "sale", Consts.kBdScreenMapArea);
                     break;
                 case 2:
-                    OpenSearch(typeof(ASMapActivity), Consts.COND_BY_LOCATION, "price", Consts.kBdScreenMapNormalPrice);
+                    OpenSearch(Consts.COND_BY_LOCATION, "price", Consts.kBdScreenMapNormalPrice);
                     break;
                 case 3:
-                    OpenSearch(typeof(ASHouseListActivity), Consts.COND_BY_REGION, "price", Consts.kBdScreenMapAreaPrice);
+                    OpenSearch(Consts.COND_BY_REGION, "price", Consts.kBdScreenMapAreaPrice);
                     break;
                 case 4:
                     Intent intent = new Intent(this, typeof(ASLivingAreaQueryActivity));
@@ -75,9 +76,9 @@ namespace pelrilor.Droid
             }
         }
 
-        private void OpenSearch(Type page, string queryName, string queryType, string nowPage)
+        private void OpenSearch(string queryName, string queryType, string nowPage)
         {
-            Intent intent = new Intent(this, page);
+            Intent intent = new Intent(this, typeof(ASHouseListActivity));
             intent.PutExtra("query_name", queryName);
             intent.PutExtra("query_type", queryType);
             intent.PutExtra("isBackToPreActivity", true);

@@ -174,6 +174,11 @@ namespace pelrilor.Droid {
                         CallHbRequest();
                     }
                 }
+                else if (mQueryName == Consts.COND_BY_LOCATION)
+                {
+                    // A location search shows its map first; the list searches on return from it.
+                    GoMapPage();
+                }
 			}
 			else if (isBackFromMap && mQueryName == Consts.COND_BY_REGION)
 			{
@@ -231,6 +236,11 @@ namespace pelrilor.Droid {
 						OverridePendingTransition(Resource.Animation.right_to_left_enter, Resource.Animation.left_to_right_exit);
 					}
 				}
+			}
+			else if (requestCode == REQUEST_CODE_FROM_MAP && mQueryName == Consts.COND_BY_LOCATION)
+			{
+				// The map's list button: the list shows the search around the map's centre.
+				CallHbRequest();
 			}
 		}
 
