@@ -78,9 +78,8 @@ namespace pelrilor.Tests
 		public void MainViewXamlListsTheNearbySaleListings()
 		{
 			var page = new MainViewXaml(Lat, Lng);
-			Assert.Same(page.veggies, ((ListView)page.Content).ItemsSource);
-			Assert.Equal(new[] { "七期景觀三房車位 1280萬元 建坪35.2坪|3房2廳2衛 台中市西屯區台灣大道三段301號", "市政北二路豪邸四房 2350萬元 建坪52.8坪|4房2廳3衛 台中市西屯區市政北二路168號" },
-				page.veggies.Select(v => v.Name + " " + v.TotalPrice + " " + v.FloorSpace + v.Layout + " " + v.Address));
+			Assert.Equal(new[] { "七期景觀三房車位 1280萬元 建坪35.2坪 |3房2廳2衛 台中市西屯區台灣大道三段301號", "市政北二路豪邸四房 2350萬元 建坪52.8坪 |4房2廳3衛 台中市西屯區市政北二路168號" },
+				((ListView)page.Content).TemplatedItems.Select(row => string.Join(" ", ((StackLayout)((ViewCell)row).View).Children.Cast<Label>().Select(l => l.Text))));
 		}
 
 		[Fact]

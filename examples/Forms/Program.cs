@@ -26,9 +26,9 @@ static class Program
 			menu.SelectedItem = menu.ItemsSource.Cast<object>().ElementAt(row);
 			Print(page);
 		}
-		Console.WriteLine("\nMainViewXaml at the same point (not reached from the menu):");
-		foreach (var v in new MainViewXaml(24.1625, 120.6410).veggies)
-			Console.WriteLine("  " + v.Name + "  " + v.TotalPrice + "  " + v.FloorSpace + v.Layout + "  " + v.Address);
+		Console.WriteLine("\nMainViewXaml at the same point (not reached from the menu), its rows:");
+		foreach (ViewCell row in ((ListView)new MainViewXaml(24.1625, 120.6410).Content).TemplatedItems)
+			Console.WriteLine("  " + string.Join(" ", ((StackLayout)row.View).Children.Cast<Label>().Select(l => l.Text)));
 	}
 
 	static void Print(MainPageCS page)
