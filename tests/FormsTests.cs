@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using pelrilor.Controls;
 using pelrilor.Droid;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -103,19 +102,18 @@ namespace pelrilor.Tests
 		}
 
 		[Fact]
-		public void MenuDroidCellRendererDrawsMenuCellsAndFollowsTheirChanges()
+		public void MenuDroidCellRendererDrawsTheMenuRowsAndFollowsTheirChanges()
 		{
-			var renderer = Registrar.Registered.GetHandler<CellRenderer>(typeof(MenuCell));
-			Assert.IsType<MenuDroidCellRenderer>(renderer);
-			var cell = new MenuCell { Category = "艾佳特搜", ImageFileSource = "icon.png" };
-			var view = Assert.IsType<MenuDroidCell>(renderer.GetCell(cell, null, null, Context));
-			var image = (Android.Widget.ImageView)view.GetChildAt(0);
-			Assert.Equal("艾佳特搜", view.mCategoryTextView.Text);
-			Assert.Equal(Resource.Drawable.icon, image.ImageResource);
+			var menu = ((MasterPageCS)((MainPageCS)new App(Lat, Lng).MainPage).Master).ListView;
+			var cells = menu.TemplatedItems.Cast<MenuCell>().ToList();
+			var rows = cells.Select(c => Assert.IsType<MenuDroidCell>(CellFactory.GetCell(c, null, null, Context, menu))).ToList();
+			var image = (Android.Widget.ImageView)rows[0].GetChildAt(0);
+			Assert.Equal(cells.Select(c => c.Category), rows.Select(r => r.mCategoryTextView.Text));
+			Assert.Equal(Resource.Drawable.button01_off, image.ImageResource);
 
-			cell.Category = "房貸試算";
-			cell.ImageFileSource = "no_image.png";
-			Assert.Equal("房貸試算", view.mCategoryTextView.Text);
+			cells[0].Category = "房貸";
+			cells[0].ImageFileSource = "no_image.png";
+			Assert.Equal("房貸 房貸試算", rows[0].mCategoryTextView.Text + " " + rows[7].mCategoryTextView.Text);
 			Assert.Equal(Resource.Drawable.no_image, image.ImageResource);
 		}
 

@@ -1,10 +1,13 @@
 // Example: the host's part for the Xamarin.Forms program: Forms.Init, new App(lat, lng), print the
-// menu rows and the page shown, pick a row, print again. MapPage's pins come from the replacement server.
+// menu rows as their renderer draws them and the page shown, pick a row, print again. MapPage's pins
+// come from the replacement server.
 using System;
 using System.Linq;
 using pelrilor;
+using pelrilor.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Xamarin.Forms.Platform.Android;
 
 static class Program
 {
@@ -12,12 +15,19 @@ static class Program
 	{
 		var server = ListingServer.Server.Start(0);
 		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
-		Forms.Init(new Android.App.Activity(), null);
+		// Forms.Init registers the renderers of the loaded assemblies: load the app's first, as on a device.
+		_ = typeof(MenuDroidCellRenderer).Assembly;
+		var activity = new Android.App.Activity();
+		Forms.Init(activity, null);
 		var page = (MainPageCS)new App(24.1625, 120.6410).MainPage;
 		var menu = ((MasterPageCS)page.Master).ListView;
-		Console.WriteLine("Menu \"" + page.Master.Title + "\":");
-		foreach (MenuCell cell in menu.TemplatedItems)
-			Console.WriteLine("  " + cell.Category + "  " + cell.ImageFileSource);
+		Console.WriteLine("Menu \"" + page.Master.Title + "\", rows drawn by the cells' renderer:");
+		foreach (Cell cell in menu.TemplatedItems)
+		{
+			var row = (MenuDroidCell)CellFactory.GetCell(cell, null, null, activity, menu);
+			int image = ((Android.Widget.ImageView)row.GetChildAt(0)).ImageResource;
+			Console.WriteLine("  row: " + row.mCategoryTextView.Text + "  @drawable/" + typeof(Resource.Drawable).GetFields().FirstOrDefault(f => (int)f.GetValue(null) == image)?.Name);
+		}
 		Print(page);
 		foreach (int row in new[] { 1, 0 })
 		{

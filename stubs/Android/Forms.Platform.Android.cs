@@ -58,6 +58,15 @@ namespace Xamarin.Forms.Platform.Android
 	{
 	}
 
+	// A ListView's row: the cell drawn by a new renderer of the one registered for its type.
+	public static class CellFactory
+	{
+		public static AView GetCell(Cell item, AView convertView, global::Android.Views.ViewGroup parent, AContext context, View view)
+		{
+			return Registrar.Registered.GetHandlerForObject<CellRenderer>(item).GetCell(item, convertView, parent, context);
+		}
+	}
+
 	class SystemResourcesProvider : ISystemResourcesProvider
 	{
 		public IResourceDictionary GetSystemResources() => new ResourceDictionary();
