@@ -66,7 +66,7 @@ namespace pelrilor.Tests
 			Run("dialog 關閉");
 			Assert.Contains("dialog: '新物件' '有新物件' [轉入畫面][關閉]", Run("push received type=search title=新物件 body=有新物件"));
 			Run("dialog 轉入畫面");
-			Assert.Equal(("ASPushActivity", true), (Stack, MainApp.GoToPushNext));
+			Assert.Equal(("ASPushActivity", false), (Stack, MainApp.GoToPushNext));
 
 			// Ready (the home page has been shown): an opened activity push shows that activity.
 			int mark = Mark;
@@ -105,11 +105,11 @@ namespace pelrilor.Tests
 			Home();
 			var routes = new[] {
 				("type=article", "ASNewsListActivity", Consts.kGaEventLabelArticle),
-				("type=favorite", "ASHomeActivity", Consts.kGaEventLabelFavorite),
+				("type=favorite", "ASHomeActivity > ASFavorListActivity", Consts.kGaEventLabelFavorite),
 				("type=search", "ASPushActivity", Consts.kGaEventLabelSearch),
-				("type=user_query_area objectId=H003", "ASPushActivity", Consts.kGaEventLabelUserQueryArea),
-				("type=new_message", "ASPushActivity", Consts.kGaEventLabelNewMessage),
-				("type=public", "ASPushActivity", Consts.kGaEventLabelPublic) };
+				("type=user_query_area objectId=H003", "ASPushActivity > ASHouseDetailActivity", Consts.kGaEventLabelUserQueryArea),
+				("type=new_message", "ASPushActivity > ASHouseDetailActivity", Consts.kGaEventLabelNewMessage),
+				("type=public", "ASPushActivity > ASHouseDetailActivity", Consts.kGaEventLabelPublic) };
 			foreach (var (data, page, label) in routes)
 			{
 				var shown = ActivityStack.Top;
@@ -142,6 +142,47 @@ namespace pelrilor.Tests
 
 			Run("back");
 			Assert.DoesNotContain("dialog:", Run("push received type=search title=新物件 body=有新物件"));
+		}
+
+		[Fact]
+		public void AFavouritePushAcceptedGoesOnFromHomeToTheFavouritesAsTheToolsPageOpensThem()
+		{
+			Home();
+			Run("push received type=favorite title=收藏 body=降價");
+			Run("dialog 轉入畫面");
+			Assert.Equal(("ASHomeActivity > ASFavorListActivity", false, Consts.kBdScreenFavorite, false), (Stack, Shown.GetBooleanExtra("isShowMenu", true), Shown.GetStringExtra("now_page"), MainApp.GoToFavoriteNext));
+		}
+
+		[Fact]
+		public void AListingPushOpensThatListingOverTheRecommendationsWhichLoadOnBack()
+		{
+			Home();
+			Run("push opened type=user_query_area objectId=H003");
+			Assert.Equal(("ASPushActivity > ASHouseDetailActivity", "H003", false), (Stack, Shown.GetStringExtra("HouseID"), MainApp.GoToPushNext));
+			Run("back");
+			Until(() => Rows("push_list") == 2);
+		}
+
+		static bool Cleaned(string target)
+		{
+			lock (Listing.Server)
+				return Listing.Server.Users.Values.Any(u => u.ContainsKey("cleaned_" + target));
+		}
+
+		[Fact]
+		public void NewsTabsSwitchListsEachClearingItsOwnCounts()
+		{
+			Home();
+			Run("tap menu");
+			Run("pick menu_list 2");
+			Until(() => Rows("message_list") == 4 && Cleaned("article") && Cleaned("new_message"));
+			Assert.False(Cleaned("activity"));
+			int mark = Mark;
+			Run("tap news_tab_activity");
+			Until(() => Rows("act_list") == 2 && Cleaned("activity"));
+			Assert.Contains(("screen_view", Consts.kGaScreenActivity), Events(mark, "screen_name"));
+			Run("tap news_tab_message");
+			Until(() => Rows("message_list") == 4);
 		}
 
 		[Fact]

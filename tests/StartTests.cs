@@ -45,10 +45,10 @@ namespace pelrilor.Tests
 			for (int i = 0; i < 6; i++)
 			{
 				int page = (i + 1) % 6;
-				Until(() => ASRequestManager.Instance().GetMenuBadge(4) == (i >= 4 ? 2 : 4));
+				Until(() => ASRequestManager.Instance().GetMenuBadge(4) == (i >= 4 ? 0 : 4));
 				string menu = Run("tap " + buttons[i]);
-				// The recommendations page cleared the suggest count.
-				Assert.Contains(i >= 4 ? "textview_badge '2'" : "textview_badge '4'", menu);
+				// The recommendations page cleared the search and suggest counts.
+				Assert.Contains(i >= 4 ? "textview_name '智能推薦'\n" : "textview_badge '4'", menu);
 				Run("pick " + lists[i] + " " + page);
 				Assert.Equal(pages[page], Stack);
 				Assert.Equal(page, MainApp.CurPageIndex);

@@ -148,6 +148,39 @@ namespace pelrilor.Tests
 			Assert.Empty(((Android.Hardware.SensorManager)MainApp.GetSystemService("sensor")).Listeners);
 		}
 
+		static void Favourites()
+		{
+			Home();
+			Run("tap menu");
+			Run("pick menu_list 5");
+			Run("pick tool_list 3");
+		}
+
+		[Fact]
+		public void HistoryEditDeletesThePickedListings()
+		{
+			Favourites();
+			foreach (var name in new[] { "甲", "乙" })
+				MainApp.AddHistory(MainApp, new ASHbHouse { uid = name, name = name, totalPrice = "900萬元" });
+			Run("tap bottom_nav_button3");
+			Run("tap toolbar_edit");
+			Run("tap item_edit_cover@1");
+			Run("tap change_collection_delete");
+			Assert.Equal(("1", "乙", "編輯"), (Text("history_num"), Text("item_title@0"), Text("toolbar_edit")));
+			Assert.Equal("乙", MainApp.LoadHistories(MainApp).Single().uid);
+		}
+
+		[Fact]
+		public void HomeFromABottomBarIsTheCurrentMenuPage()
+		{
+			Favourites();
+			Run("tap bottom_nav_button1");
+			Assert.Equal(0, MainApp.CurPageIndex);
+			Run("tap menu");
+			Run("pick menu_list 5");
+			Assert.Equal("ASToolActivity", Stack);
+		}
+
 		static string StoreMap(double latitude, double longitude)
 		{
 			Home();

@@ -267,7 +267,7 @@ namespace pelrilor.Droid
                 AddToDeleteList(itemHouse);
             }
 
-            ((ASFavorListActivity)mContext).SetDeleteList(mDeleteList);
+            (mContext as ASFavorListActivity)?.SetDeleteList(mDeleteList);
         }
 
         private bool ExistInDeleteList(string uid)

@@ -43,9 +43,21 @@ namespace pelrilor.Droid
         protected override void OnResume()
         {
             base.OnResume();
+            MainApplication app = (MainApplication)this.Application;
+            // Home, however opened (bottom bars too), is the current menu page.
+            app.CurPageIndex = 0;
             // The app is ready once home shows: a push opened before that is handled now.
-            ((MainApplication)this.Application).mIsAppReady = true;
-            ((MainApplication)this.Application).OpenSpecifyVC();
+            app.mIsAppReady = true;
+            if (app.mAdditionalData != null)
+            {
+                app.OpenSpecifyVC();
+            }
+            else if (app.GoToFavoriteNext)
+            {
+                // A favourite push opens home, then 我的最愛 as the tools page opens it.
+                app.GoToFavoriteNext = false;
+                ASToolActivity.OpenTool(this, typeof(ASFavorListActivity), Consts.kBdScreenFavorite);
+            }
         }
 
         private void OnItemClick(Object sender, AdapterView.ItemClickEventArgs e)

@@ -49,6 +49,7 @@ namespace pelrilor.Droid
 
             MainApplication app = (MainApplication)Activity.Application;
             app.DoMsgListRequest(QUERY_LIST, app.GetDeviceId());
+            app.DoCleanArticleUnreadRequest();
             app.DoCleanNewMessageUnreadRequest();
         }
 

@@ -70,6 +70,17 @@ namespace pelrilor.Droid
             {
                 ProgressDialogUtil.Dismiss();
             });
+            MainApplication app = (MainApplication)Application;
+            if (app.GoToPushNext)
+            {
+                // A push naming a listing opens it; the list loads when the page shows again.
+                app.GoToPushNext = false;
+                if (app.mHbObjectId != "")
+                {
+                    OpenDetail(app.mHbObjectId, 0);
+                    return;
+                }
+            }
             if (mIsFirst)
             {
                 mIsFirst = false;
@@ -98,6 +109,7 @@ namespace pelrilor.Droid
             ASRequestManager.Instance().mCondition = condition;
             ProgressDialogUtil.ShowProgressDialog(this, "Loading...");
             ASRequestManager.Instance().DoGetSuggestObjsRequest(condition, false);
+            app.DoCleanSearchUnreadRequest();
             app.DoCleanSuggestUnreadRequest();
         }
 
@@ -105,9 +117,14 @@ namespace pelrilor.Droid
         {
             List<ASHb> list = mAdapter.GetList();
             ((MainApplication)this.Application).mHouseDetailSimilarArray = list;
+            OpenDetail(list[e.Position].uid, e.Position);
+        }
+
+        private void OpenDetail(string houseId, int index)
+        {
             Intent intent = new Intent(this, typeof(ASHouseDetailActivity));
-            intent.PutExtra("HouseID", list[e.Position].uid);
-            intent.PutExtra("CurrentIndex", e.Position);
+            intent.PutExtra("HouseID", houseId);
+            intent.PutExtra("CurrentIndex", index);
             intent.PutExtra("prev_page", Intent.GetStringExtra("now_page"));
             intent.PutExtra("now_page", Consts.kBdScreenHouseDetail);
             StartActivity(intent);

@@ -67,12 +67,18 @@ namespace pelrilor.Droid
 
         private void OnItemClick(Object sender, AdapterView.ItemClickEventArgs e)
         {
-            Intent intent = new Intent(this, mPages[e.Position]);
-            intent.PutExtra("prev_page", Intent.GetStringExtra("now_page"));
-            intent.PutExtra("now_page", mPageNames[e.Position]);
+            OpenTool(this, mPages[e.Position], mPageNames[e.Position]);
+        }
+
+        /// <summary>A tool screen over the given page, without the side menu.</summary>
+        public static void OpenTool(Activity activity, Type page, string nowPage)
+        {
+            Intent intent = new Intent(activity, page);
+            intent.PutExtra("prev_page", activity.Intent.GetStringExtra("now_page"));
+            intent.PutExtra("now_page", nowPage);
             intent.PutExtra("isShowMenu", false);
-            StartActivity(intent);
-            OverridePendingTransition(Resource.Animation.pull_in_right, Resource.Animation.push_out_left);
+            activity.StartActivity(intent);
+            activity.OverridePendingTransition(Resource.Animation.pull_in_right, Resource.Animation.push_out_left);
         }
 
         private void OnMenuButtonClick(Object sender, EventArgs e)
