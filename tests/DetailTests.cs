@@ -99,6 +99,10 @@ namespace pelrilor.Tests
 
 			Run("tap buttonCaluate@1.2");
 			Assert.Equal(("ASLoansCalcActivity", "2980"), (Top, ActivityStack.Top.Intent.GetStringExtra("Price")));
+			// Back on the detail, the button opens it again.
+			Run("back");
+			Run("tap buttonCaluate@1.2");
+			Assert.Equal("ASHomeActivity > ASHouseListActivity > ASHouseDetailActivity > ASLoansCalcActivity", Stack);
 		}
 
 		[Fact]

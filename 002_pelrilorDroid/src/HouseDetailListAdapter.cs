@@ -479,8 +479,6 @@ namespace pelrilor.Droid
                         {
                             return;
                         }
-                        // This handler never posts delayEnableClickButton, so the guard stays set
-                        // until the next GetChildView call clears it.
                         isClickButton = true;
 
                         string priceText = holders.textViewDesc.Text;
@@ -491,6 +489,8 @@ namespace pelrilor.Droid
                         var intent = new Intent(mContext, typeof(ASLoansCalcActivity));
                         intent.PutExtra("Price", priceText);
                         mContext.StartActivity(intent);
+
+                        mHandler.PostDelayed(delayEnableClickButton, 100L);
                     };
                 }
                 else if (childPosition == 3)
