@@ -86,7 +86,9 @@ namespace pelrilor.Tests
 				Assert.Equal("ASToolActivity > " + tools[i], Stack);
 				Assert.Equal(names[i], Screen(1).Intent.GetStringExtra("now_page"));
 				Assert.False(Screen(1).Intent.GetBooleanExtra("isShowMenu", true));
-				Run("back");
+				// With no position the store map shows 搜尋到0物件: back closes its dialogs first.
+				while (ActivityStack.Activities.Count > 1)
+					Run("back");
 			}
 		}
 

@@ -181,6 +181,21 @@ namespace pelrilor.Tests
 		}
 
 		[Fact]
+		public void StoreMapWithoutAPositionGoesToItsFallbackAddress()
+		{
+			Home();
+			((Android.Locations.LocationManager)MainApp.GetSystemService(Android.Content.Context.LocationService)).LastKnown.Clear();
+			Run("tap menu");
+			Run("pick menu_list 5");
+			Run("pick tool_list 1");
+			// No store near 新竹市東區示範路一段1號.
+			Until(() => Dialog.Showing.Any(d => d.Message == "搜尋到0物件"));
+			string map = Run("show");
+			Assert.Contains("textView01: TextView '附近加盟店'", map);
+			Assert.Contains("camera 24.8016,120.9716 zoom 15", map);
+		}
+
+		[Fact]
 		public void StoreWithoutCoordinatesOrKnownAddressStopsNoOtherStore()
 		{
 			StoreMap(24.165, 120.646);
