@@ -31,13 +31,26 @@ namespace pelrilor.Tests
 			Home();
 			Run("tap menu");
 			Run("pick menu_list 2");
-			Until(() => Rows("message_list") == 4);
+			Until(() => Rows("message_list") == 5);
 			// Messages of the last 365 days, newest first.
 			Assert.Contains("  推薦：逢甲急售公寓'\n", Run("show"));
 			Run("pick message_list 1");
 			Assert.Equal(("ASNewsListActivity > ASHouseDetailActivity", "H002", true, 1), (Stack, Shown.GetStringExtra("HouseID"), Shown.GetBooleanExtra("isFromMessage", false), Shown.GetIntExtra("CurrentIndex", -1)));
 			Assert.Equal("H003,H002,H006,H007", string.Join(",", MainApp.mHouseDetailNotifyArray.Select(n => n.objectID)));
 			Until(() => { lock (Listing.Server) return Listing.Server.Users.Values.Any(u => u.ContainsKey("cleaned_new_message")); });
+		}
+
+		[Fact]
+		public void AMessageWithoutAListingShowsItsText()
+		{
+			Home();
+			Run("tap menu");
+			Run("pick menu_list 2");
+			Until(() => Rows("message_list") == 5);
+			Run("pick message_list 3");
+			Until(() => Dialog.Showing.Any());
+			Assert.Contains("dialog: '公告：客服時間調整' '即日起客服專線服務時間為週一至週五上午9點至下午6點。' [確認]", Run("show"));
+			Assert.Equal("ASNewsListActivity", Stack);
 		}
 
 		[Fact]

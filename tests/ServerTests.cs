@@ -106,7 +106,7 @@ namespace pelrilor.Tests
 		public void MessageListAndDetail()
 		{
 			var list = Listing.Wait<List<ASNotification>>(Consts.N_GET_NOTIFY_OBJECT, () => Manager.DoMsgListRequest("GetNotifyObjects", "dev1"));
-			Assert.Equal(new[] { "M001", "M002", "M003", "M004" }, list.Select(n => n.notifyID));
+			Assert.Equal(new[] { "M001", "M002", "M003", "M006", "M004" }, list.Select(n => n.notifyID));
 			Assert.Equal("H003", list[0].objectID);
 			var detail = Listing.Wait<ASNotification>(Consts.N_GET_NOTIFY_DETAIL, () => Manager.DoMsgDetailRequest("GetNotifyObjectDetail", "M004"));
 			Assert.Equal("H007", detail.objectID);
