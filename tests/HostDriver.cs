@@ -29,6 +29,8 @@ namespace pelrilor.Tests
 		{
 			lock (Listing.Server.Users)
 				Listing.Server.Users.Clear();
+			lock (Listing.Server)
+				Listing.Server.UserQueryAreas.Clear();
 			return Check(Host.Boot(activity));
 		}
 

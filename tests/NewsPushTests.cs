@@ -163,7 +163,7 @@ namespace pelrilor.Tests
 			Home();
 			OneSignal.Current.Tags.Clear();
 			Do(() => OneSignal.Current.IdsAvailableCallback("p-1", null));
-			Assert.Equal("", MainApp.LoadOneSignalPlayerId());
+			Assert.Equal(OneSignal.Current.PlayerId, MainApp.LoadOneSignalPlayerId());
 			Do(() => OneSignal.Current.IdsAvailableCallback("p-2", "token-2"));
 			Assert.Equal("p-2", MainApp.LoadOneSignalPlayerId());
 			Until(() => OneSignal.Current.Tags.ContainsKey("os"));

@@ -83,6 +83,17 @@ namespace pelrilor.Tests
 		}
 
 		[Fact]
+		public void SearchKeepsItsCountyOnTheServerUnderThePushPlayerId()
+		{
+			Home();
+			Open(1);
+			Run("pick spinner1@0 8");   // 台中市
+			Run(Search);
+			Until(() => { lock (Listing.Server) return Listing.Server.UserQueryAreas.ContainsKey(Com.OneSignal.OneSignal.Current.PlayerId); });
+			Assert.Equal("台中市", (string)Listing.Server.UserQueryAreas[Com.OneSignal.OneSignal.Current.PlayerId]["county"]);
+		}
+
+		[Fact]
 		public void MapSearchGroupsListingsWithin250PixelsAndAZoomRegroupsWithoutSearching()
 		{
 			Home();

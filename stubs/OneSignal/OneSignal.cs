@@ -1,5 +1,6 @@
 // Stand-in of the OneSignal push SDK (Com.OneSignal): no push service exists here.
-// It keeps what the app registers so a host can deliver a notification later.
+// It keeps what the app registers so a host can deliver a notification later, and gives the
+// device its player id and push token once registered.
 using System;
 using System.Collections.Generic;
 using Com.OneSignal.Abstractions;
@@ -15,6 +16,9 @@ namespace Com.OneSignal
 		public Action<OSNotificationOpenedResult> NotificationOpened;
 		public Action<string, string> IdsAvailableCallback;
 		public Dictionary<string, string> Tags = new Dictionary<string, string>();
+		// The ids the push service gives this device, made once for the process.
+		public readonly string PlayerId = Guid.NewGuid().ToString(), PushToken = Guid.NewGuid().ToString("N");
+		bool mRegistered;
 
 		public Builder StartInit(string appId)
 		{
@@ -29,6 +33,9 @@ namespace Com.OneSignal
 		public void IdsAvailable(Action<string, string> callback)
 		{
 			IdsAvailableCallback = callback;
+			// The device is registered at EndInit; from then on the SDK hands the ids over once.
+			if (mRegistered)
+				callback(PlayerId, PushToken);
 		}
 
 		public void SendTags(Dictionary<string, string> tags)
@@ -66,6 +73,7 @@ namespace Com.OneSignal
 
 			public void EndInit()
 			{
+				mOwner.mRegistered = true;
 			}
 		}
 	}
