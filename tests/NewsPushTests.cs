@@ -188,14 +188,14 @@ namespace pelrilor.Tests
 			Home();
 			Run("tap menu");
 			Run("pick menu_list 2");
-			Until(() => Rows("message_list") == 4 && Cleaned("article") && Cleaned("new_message"));
+			Until(() => Rows("message_list") == 5 && Cleaned("article") && Cleaned("new_message"));
 			Assert.False(Cleaned("activity"));
 			int mark = Mark;
 			Run("tap news_tab_activity");
 			Until(() => Rows("act_list") == 2 && Cleaned("activity"));
 			Assert.Contains(("screen_view", Consts.kGaScreenActivity), Events(mark, "screen_name"));
 			Run("tap news_tab_message");
-			Until(() => Rows("message_list") == 4);
+			Until(() => Rows("message_list") == 5);
 		}
 
 		[Fact]
