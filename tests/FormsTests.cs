@@ -54,6 +54,17 @@ namespace pelrilor.Tests
 			Assert.Equal(Lat, worker.map.VisibleRegion.Center.Latitude);
 			Assert.Equal(Lng, worker.map.VisibleRegion.Center.Longitude);
 			Assert.Equal(0.3, worker.map.VisibleRegion.Radius.Kilometers);
+
+			// A device whose culture writes "24,163" still reads the coordinates as the XML writes them.
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			var other = new Worker { map = new CustomMap() };
+			try {
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				other.DoWork(Lat, Lng);
+			} finally {
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+			Assert.Equal(worker.map.Pins.Select(p => p.Position), other.map.Pins.Select(p => p.Position));
 		}
 
 		[Fact]
@@ -115,6 +126,11 @@ namespace pelrilor.Tests
 			cells[0].ImageFileSource = "no_image.png";
 			Assert.Equal("房貸 房貸試算", rows[0].mCategoryTextView.Text + " " + rows[7].mCategoryTextView.Text);
 			Assert.Equal(Resource.Drawable.no_image, image.ImageResource);
+
+			// A row recycled for another cell follows that cell only.
+			CellFactory.GetCell(cells[5], rows[0], null, Context, menu);
+			cells[0].Category = "首頁";
+			Assert.Equal(cells[5].Category, rows[0].mCategoryTextView.Text);
 		}
 
 		[Fact]

@@ -104,12 +104,19 @@ namespace pelrilor.Tests
 			Until(() => PageViews().Any(p => p.StartsWith("url=" + Consts.kBdScreenNewMessage + "&")));
 			string log = PageViews().Last(p => p.StartsWith("url=" + Consts.kBdScreenNewMessage + "&"));
 			Assert.Matches("^url=最新訊息&referrer=None&t=[0-9]+&deviceid=unknown$", log);
+			// The time is in UTC seconds, whatever the device's zone, and each log has an IV of its own.
+			long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			Assert.InRange(long.Parse(log.Split('&')[2].Substring(2)), now - 60, now + 1);
+			lock (Listing.Server.ReceivedLogs) {
+				var ivs = Listing.Server.ReceivedLogs.Where(l => l["LogType"] == "pageview").Select(l => l["iv"]).ToList();
+				Assert.Equal(ivs.Count, ivs.Distinct().Count());
+			}
 		}
 
 		static List<string> PageViews()
 		{
 			lock (Listing.Server.ReceivedLogs)
-				return Listing.Server.ReceivedLogs.Where(l => l["LogType"] == "pageview" && l["iv"] == Consts.AES_IV).Select(l => MainApplication.DecryptAES(l["Pvdata"])).ToList();
+				return Listing.Server.ReceivedLogs.Where(l => l["LogType"] == "pageview").Select(l => MainApplication.DecryptAES(l["Pvdata"], l["iv"])).ToList();
 		}
 
 		[Fact]

@@ -81,6 +81,12 @@ namespace pelrilor.Tests
 			Run("pick AS_QueryConditionView_ListView 7");
 			Run("tap AS_QueryConditionView_SearchButton");
 			Until(() => Top is ASMainActivity && Groups() == "H001,H003 H004");
+			// With 顯示加盟店 each store has a marker of its own, drawn like the listings'.
+			Run("tap imagebutton_right");
+			Run("pick AS_QueryConditionView_ListView 9");
+			Run("tap AS_QueryConditionView_SearchButton");
+			Until(() => Top is ASMainActivity && Groups() == "S01 S02 H001,H003 H004");
+			Assert.All(Top.FragmentManager.Fragments.OfType<Android.Gms.Maps.MapFragment>().Single().Map.Markers, m => Assert.NotNull(m.Icon.Bitmap));
 
 			Run("tap imagebutton_left");
 			Run("pick listview_menu 1");

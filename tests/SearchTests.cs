@@ -173,7 +173,10 @@ namespace pelrilor.Tests
 			Until(() => Groups() == "T005");
 			Run("back");
 
-			Open(3);
+			// The price tab shows as the chosen one.
+			string query = Open(3);
+			Assert.Contains("AS_QueryConditionView_Tab_TransactionOn", query);
+			Assert.DoesNotContain("AS_QueryConditionView_Tab_SaleOn", query);
 			Run("pick spinner1@0 8");   // 台中市: its regions' streets come from the server
 			Until(() => ASRequestManager.Instance().GetStreetsBy("西屯區")[0] == "台灣大道三段");
 			Assert.Contains("[2] title '路/街' TextView '台灣大道三段'", Run("pick spinner1@1 5"));
@@ -181,6 +184,30 @@ namespace pelrilor.Tests
 			string list = Answer("區域行情");
 			Assert.Contains("txt_count: TextView '1'", list);
 			Assert.Contains("textViewAddress '台中市西屯區台灣大道三段280號' textViewMainInfo '1150萬元'", list);
+		}
+
+		[Fact]
+		public void AListingPricedOnRequestIsListedAndItsDetailShowsThePhotosThatLoad()
+		{
+			// A cached photo that is no image, as a broken download leaves it.
+			string cached = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "H009_2.png");
+			System.IO.File.WriteAllText(cached, "broken");
+			Home();
+			Open(1);
+			Run("pick spinner1@0 5");   // 新竹市
+			Run(Search);
+			Assert.Contains("[0] tvTitle '竹科議價三房' tvAddress '新竹市東區光復路一段100號' tvSpaceLayout '40.1坪 | 3房2廳2衛' tvPrePrice '1500萬元' tvDiscount '-0%' tvPrice '面議'", Answer("買屋搜尋"));
+			Run("pick as_house_list_view 0");
+			Until(() => { try { return View<TextView>("textViewUid@h0").Text == "H009"; } catch (System.Exception) { return false; } });
+			Assert.Contains("textViewPrePrice '1500萬元' textViewDiscount '-0%' textViewTotalPrice '面議'", Run("show"));
+
+			// The broken file is dropped (a later page downloads it again); the first photo is
+			// missing on the server, and moving on removes its page all the same.
+			var photos = View<AndroidX.ViewPager.Widget.ViewPager>("viewpager@h0");
+			Assert.Equal(2, photos.ChildCount);
+			Assert.NotEqual("broken", System.IO.File.Exists(cached) ? System.IO.File.ReadAllText(cached) : "");
+			Run("pick viewpager@h0 2");
+			Assert.Equal(2, photos.ChildCount);
 		}
 
 		[Fact]

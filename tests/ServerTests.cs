@@ -219,6 +219,7 @@ namespace pelrilor.Tests
 				Manager.mCondition = Near();
 				Assert.True(Listing.Wait(Consts.N_GET_HOUSES_FAILED, () => Manager.DoHbHouseRequest()));
 				Assert.True(Listing.Wait(Consts.N_GET_HOUSES_FAILED, () => Manager.DoGetHouseDetailRequest("H001")));
+				Assert.True(Listing.Wait(Consts.N_GET_HOUSES_FAILED, () => Manager.DoGetHbStoreRequest(24.1630, 120.6420, "")));
 			} finally {
 				Consts.HOST_01 = Listing.Server == null ? host : "http://127.0.0.1:" + Listing.Server.Port;
 			}

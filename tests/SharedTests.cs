@@ -177,7 +177,7 @@ namespace pelrilor.Tests
 		}
 
 		[Fact]
-		public void HouseParseKeepsDefaultsForMissingElementsAndRejectsBadPrices()
+		public void HouseParseKeepsDefaultsForMissingElementsAndTakesNoDiscountFromBadPrices()
 		{
 			var house = new ASHbHouse();
 			house.parse(XElement.Parse("<object><id>7</id><totalPrice>900萬元</totalPrice></object>"));
@@ -188,7 +188,20 @@ namespace pelrilor.Tests
 			house.parse(null);
 			Assert.Equal("7", house.uid);
 
-			Assert.Throws<System.FormatException>(() => new ASHbHouse().parse(XElement.Parse("<object><prePrice>1000萬元</prePrice><totalPrice>面議</totalPrice></object>")));
+			house.parse(XElement.Parse("<object><prePrice>1000萬元</prePrice><totalPrice>面議</totalPrice></object>"));
+			Assert.Equal(("面議", "0"), (house.totalPrice, house.discount));
+			house.parse(XElement.Parse("<object><prePrice>0萬元</prePrice><totalPrice>850萬元</totalPrice></object>"));
+			Assert.Equal("0", house.discount);
+
+			// A device whose culture writes "1000,5" still reads the prices as the XML writes them.
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			try {
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				house.parse(XElement.Parse("<object><prePrice>1000.5萬元</prePrice><totalPrice>850萬元</totalPrice></object>"));
+				Assert.Equal("15,04", house.discount);
+			} finally {
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 	}
 }

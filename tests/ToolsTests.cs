@@ -104,7 +104,7 @@ namespace pelrilor.Tests
 		}
 
 		[Fact]
-		public void LoanCalculatorFromTheMenuStartsEmptyThrowsOnBadInputAndClears()
+		public void LoanCalculatorFromTheMenuStartsEmptyTakesYearsWithAFractionAndClears()
 		{
 			Home();
 			Run("tap menu");
@@ -120,11 +120,10 @@ namespace pelrilor.Tests
 			Assert.Equal(("NT$ 14,583", "NT$ 37,093"), (Text("calcPriceInDate"), Text("calcPriceOutDate")));
 			Assert.Contains("text('1%'", Drawn("calcChartInDate"));
 
-			// A year count that is no whole number throws out of the click; the last results stay.
+			// 2.5 years are 30 months.
 			Run("type edittext_value@0 2.5");
-			Assert.Contains("FormatException", Assert.ThrowsAny<Exception>(() => Run("tap ButtonCalculate")).Message);
-			AndroidHost.Host.Errors.Clear();
-			Assert.Equal("NT$ 37,093", Text("calcPriceOutDate"));
+			Run("tap ButtonCalculate");
+			Assert.Equal("NT$ 240,944", Text("calcPriceOutDate"));
 
 			string cleared = Run("tap btn_clear");
 			Assert.DoesNotContain("edittext_value", cleared);

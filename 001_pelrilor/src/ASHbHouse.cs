@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace pelrilor 
@@ -269,15 +270,17 @@ namespace pelrilor
 		/// <summary>
 		/// Percentage off the original price, with the "萬元" unit stripped first. Example: prePrice
 		/// "1000萬元", totalPrice "850萬元" gives (1000 - 850) / 1000 * 100 = 15, formatted "15.00".
-		/// Returns "0" when prePrice is empty.
+		/// Returns "0" when prePrice is empty, or when a price is no number (e.g. "面議") or the
+		/// original price is 0.
 		/// </summary>
 		string CalDuscount()
 		{
 			if (prePrice != "") {
-				// float.Parse uses the current culture and throws on any text that is not a number
-				// once the unit is removed, including an empty totalPrice.
-				float fPrePrice = float.Parse (prePrice.Replace ("萬元", ""));
-				float fTotalPrice = float.Parse (totalPrice.Replace("萬元", ""));
+				// The prices are numbers as the XML writes them, whatever the device's culture.
+				float fPrePrice, fTotalPrice;
+				if (!float.TryParse (prePrice.Replace ("萬元", ""), NumberStyles.Float, CultureInfo.InvariantCulture, out fPrePrice) || fPrePrice == 0 ||
+					!float.TryParse (totalPrice.Replace("萬元", ""), NumberStyles.Float, CultureInfo.InvariantCulture, out fTotalPrice))
+					return "0";
 				float dsc = (fPrePrice - fTotalPrice) / fPrePrice*100;
 				return String.Format("{0:0.00}",dsc);
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
@@ -441,7 +442,7 @@ namespace pelrilor
                 if (this.mCondition.keyword != "")
                 {
                     requestXmlString += "<condition name=\"keyword\">";
-                    requestXmlString += this.mCondition.keyword;
+                    requestXmlString += new XText(this.mCondition.keyword).ToString();
                     requestXmlString += "</condition>";
                 }
 
@@ -735,7 +736,7 @@ namespace pelrilor
 
                 string requestXmlString = "<query tag=\"23434567\">" + "<name>GetStoresByLocation</name>";
                 requestXmlString += "<conditions>";
-                requestXmlString += "<condition name=\"latitude\">" + latitude.ToString() + "</condition>" + "<condition name=\"longitude\">" + longitude.ToString() + "</condition>";
+                requestXmlString += "<condition name=\"latitude\">" + latitude.ToString(CultureInfo.InvariantCulture) + "</condition>" + "<condition name=\"longitude\">" + longitude.ToString(CultureInfo.InvariantCulture) + "</condition>";
 
                 if (activity_id != null && !activity_id.Equals(""))
                 {
@@ -756,30 +757,37 @@ namespace pelrilor
 
         private async Task<string> GetHBStoreResponseString(string requestXML)
         { 
-            var values = new[] { new KeyValuePair<string, string>("param1", requestXML) };
-            var content = new FormUrlEncodedContent(values);
-            var response = await new HttpClient().PostAsync(Consts.HOST_01, content);
-            if (response.IsSuccessStatusCode)
+            try
             {
-                string resStr = response.Content.ReadAsStringAsync().Result;
-                resStr = resStr.Replace("&", "");
-                resStr = ReplaceHexadecimalSymbols(resStr);
-                IEnumerable<XElement> items = XDocument.Parse(resStr).
-                                          Root.
-                                          Element("stores").
-                                          Elements("store");
-
-                mShopList.Clear();
-                foreach (XElement item in items)
+                var values = new[] { new KeyValuePair<string, string>("param1", requestXML) };
+                var content = new FormUrlEncodedContent(values);
+                var response = await new HttpClient().PostAsync(Consts.HOST_01, content);
+                if (response.IsSuccessStatusCode)
                 {
-                    var storeItem = new ASHbStore();
-                    storeItem.parse(item);
-                    mShopList.Add(storeItem);
-                }
+                    string resStr = response.Content.ReadAsStringAsync().Result;
+                    resStr = resStr.Replace("&", "");
+                    resStr = ReplaceHexadecimalSymbols(resStr);
+                    IEnumerable<XElement> items = XDocument.Parse(resStr).
+                                              Root.
+                                              Element("stores").
+                                              Elements("store");
 
-                MessagingCenter.Send(this, Consts.N_GET_HB_STORE, mShopList);
+                    mShopList.Clear();
+                    foreach (XElement item in items)
+                    {
+                        var storeItem = new ASHbStore();
+                        storeItem.parse(item);
+                        mShopList.Add(storeItem);
+                    }
+
+                    MessagingCenter.Send(this, Consts.N_GET_HB_STORE, mShopList);
+                }
+                else
+                {
+                    MessagingCenter.Send(this, Consts.N_GET_HOUSES_FAILED);
+                }
             }
-            else
+            catch (Exception)
             {
                 MessagingCenter.Send(this, Consts.N_GET_HOUSES_FAILED);
             }
@@ -952,6 +960,7 @@ namespace pelrilor
             }
             catch (Exception)
             { 
+                MessagingCenter.Send(this, consts_name, "fail");
             }
 
             return null;

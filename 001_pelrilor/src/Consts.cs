@@ -15,7 +15,6 @@ namespace pelrilor
 
         // 共用常數。
         public static string AES_KEY = "YOUR_AES_KEY_16C"; // [注意], KEY 值長度僅能為 16 個字
-        public static string AES_IV = "1234567890abcdef";
 
         public static string APP_NAME = "安家房屋"; // APP 名稱。
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Xml.Linq;
 
@@ -84,14 +85,14 @@ namespace pelrilor
 					locationdata.discount = 0;
 				}
 				string floorSpace = r.Element("floorSpace").Value;
-				locationdata.floorSpace =double.Parse(floorSpace.Replace ("坪", ""));//坪
+				locationdata.floorSpace =double.Parse(floorSpace.Replace ("坪", ""), CultureInfo.InvariantCulture);//坪
 				locationdata.layout = r.Element ("layout").Value;	//格局
 				locationdata.address = r.Element("address").Value;	//*店面地址
 				locationdata.longitude = r.Element ("longitude").Value;	//*店面座標
 				locationdata.latitude = r.Element ("latitude").Value;	//*店面座標
 				locationdata.thumbnail = r.Element("thumbnail").Value;		//縮圖
 				string houseAge = r.Element("houseAge").Value;	//屋齡
-				locationdata.houseAge = double.Parse(houseAge.Replace("年",""));
+				locationdata.houseAge = double.Parse(houseAge.Replace("年",""), CultureInfo.InvariantCulture);
 				locationdata.direction = r.Element("direction").Value;	//方向
 				locationdata.floor = r.Element("floor").Value;	//樓層
 

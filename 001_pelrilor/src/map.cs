@@ -6,6 +6,7 @@ using Com.OneSignal;
 using Com.OneSignal.Abstractions;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.ComponentModel;
 using Xamarin.Forms;
@@ -42,8 +43,8 @@ namespace pelrilor
 			string xml="<query tag=\"23434567\">"+
 				"<name>GetObjectsByLoaction</name>"+
 				"<conditions>"+
-				"<condition name=\"latitude\">"+i.ToString()+"</condition>"+
-				"<condition name=\"longitude\">"+j.ToString()+"</condition>"+
+				"<condition name=\"latitude\">"+i.ToString(CultureInfo.InvariantCulture)+"</condition>"+
+				"<condition name=\"longitude\">"+j.ToString(CultureInfo.InvariantCulture)+"</condition>"+
 				"<condition name=\"distance\">500</condition>"+
 				"<condition name=\"transactionType\">sale</condition>"+
 				"<condition name=\"priceStart\">0</condition>"+
@@ -67,8 +68,8 @@ namespace pelrilor
 					// gets no pin, even at a different position.
 					if(!addString(titletitle))
 					{
-						double clong = Convert.ToDouble (longitude);
-						double clat = Convert.ToDouble (latitude);
+						double clong = Convert.ToDouble (longitude, CultureInfo.InvariantCulture);
+						double clat = Convert.ToDouble (latitude, CultureInfo.InvariantCulture);
 						var iii=new Position (clat,clong);
 
 						CustomPin pin3 =  new CustomPin
@@ -348,8 +349,8 @@ namespace pelrilor
 			var pairs = new List<KeyValuePair<string, string>>
 				{
 					new KeyValuePair<string, string>("param1", "<query tag=\"23434567\"><name>GetObjectsByLoaction</name>"+
-						"<conditions><condition name=\"latitude\">"+i.ToString()+"</condition>"+
-						"<condition name=\"longitude\">"+j.ToString()+"</condition>"+
+						"<conditions><condition name=\"latitude\">"+i.ToString(CultureInfo.InvariantCulture)+"</condition>"+
+						"<condition name=\"longitude\">"+j.ToString(CultureInfo.InvariantCulture)+"</condition>"+
 						"<condition name=\"distance\">500</condition>" +
 						"<condition name=\"transactionType\">sale</condition>"+
 						"<condition name=\"priceStart\">0</condition>"+

@@ -381,6 +381,11 @@ namespace pelrilor.Droid
                     }
 
                     resetCompareListView();
+                    // The rebuilt overlays are hidden: edit mode is left with them.
+                    if (isEdit)
+                    {
+                        changeEditState();
+                    }
                 }
                 catch(System.Exception ex)
                 {

@@ -228,10 +228,11 @@ namespace pelrilor.Droid
 
         private string CalDiscount(ASHbHouse house)
         {
-            // Prices are parsed after the "萬元" suffix is stripped, so text that is not numeric
-            // makes float.Parse throw.
-            float prePrice = float.Parse(house.prePrice.Replace("萬元", ""));
-            float totalPrice = float.Parse(house.totalPrice.Replace("萬元", ""));
+            // Prices are parsed after the "萬元" suffix is stripped; text that is not numeric
+            // (e.g. "面議") parses as 0.
+            float prePrice, totalPrice;
+            float.TryParse(house.prePrice.Replace("萬元", ""), out prePrice);
+            float.TryParse(house.totalPrice.Replace("萬元", ""), out totalPrice);
 
             // The percentage is computed only when no discount is supplied. For example, 1000 down
             // to 900 gives 0.1, which rounds to 0.1000 and is returned as "-10%".

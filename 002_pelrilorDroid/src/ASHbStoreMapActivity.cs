@@ -373,7 +373,7 @@ namespace pelrilor.Droid
                 int measuredWidth = 0;
                 int measuredHeight = 0;
                 view.Measure(measuredWidth, measuredHeight);
-                view.Layout(0, 0, measuredWidth, measuredHeight);
+                view.Layout(0, 0, view.MeasuredWidth, view.MeasuredHeight);
                 Console.WriteLine("-view = ({0}, {1})", view.MeasuredWidth, view.MeasuredHeight);
 
                 Bitmap bitmap = Bitmap.CreateBitmap(view.MeasuredWidth, view.MeasuredHeight, Bitmap.Config.Argb4444);
@@ -479,6 +479,7 @@ namespace pelrilor.Droid
 
             // get low accuracy location
             criteria.Accuracy = Accuracy.Coarse;
+            bestProvider = locationMgr.GetBestProvider(criteria, false);
 
             location = locationMgr.GetLastKnownLocation(bestProvider);
             if (location != null)
@@ -646,13 +647,10 @@ namespace pelrilor.Droid
                         }
                     }
 
-                    if (index == mTotalList.Count - 1)
+                    // Each thread counts itself done atomically, so only the last one to finish refreshes.
+                    if (Interlocked.Increment(ref index) == mTotalList.Count)
                     {
                         this.RunOnUiThread(() => RefreshAnnotations());
-                    }
-                    else
-                    {
-                        index++;
                     }
                 });
                 commonThread.Start();

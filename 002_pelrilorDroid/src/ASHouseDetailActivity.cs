@@ -684,10 +684,11 @@ namespace pelrilor.Droid
             // struck-through old price shows empty text.
             if (mHouse.prePrice != "")
             {
-                // Prices are expected as numbers followed by "萬元"; any other text makes
-                // float.Parse throw, and nothing here catches it.
-                var prePrice = float.Parse(mHouse.prePrice.Replace("萬元", ""));
-                var totalPrice = float.Parse(mHouse.totalPrice.Replace("萬元", ""));
+                // Prices are expected as numbers followed by "萬元"; any other text (e.g. "面議")
+                // parses as 0.
+                float prePrice, totalPrice;
+                float.TryParse(mHouse.prePrice.Replace("萬元", ""), out prePrice);
+                float.TryParse(mHouse.totalPrice.Replace("萬元", ""), out totalPrice);
                 var discount = ((float)prePrice - (float)totalPrice) / (float)prePrice;
                 // The badge shows the discount field taken straight from the listing, not the
                 // value computed on the line above.

@@ -265,8 +265,7 @@ namespace pelrilor.Droid {
 			{
 				// The GA screen name is picked from the title text, so these strings must stay the
 				// same as the ones ResetTitleView sets. While the title reads "讀取中..." nothing is
-				// reported. The strings "生活圈搜尋" and "區域行情" match a title set there. "區域搜尋" is
-				// never set there, so the sale branch reports nothing.
+				// reported. The strings "生活圈搜尋", "買屋搜尋" and "區域行情" match a title set there.
 				if ( mTitle == "生活圈搜尋" )
 				{
 					((MainApplication)this.Application).ReportGoogleAnalyticsScreen ("LifeCircleList", "ASHouseListActivity");
@@ -275,7 +274,7 @@ namespace pelrilor.Droid {
 
 				if ( mQueryType == "sale" )
 				{
-					if ( mTitle == "區域搜尋" )
+					if ( mTitle == "買屋搜尋" )
 					{
 						((MainApplication)this.Application).ReportGoogleAnalyticsScreen ("BuySearchList", "ASHouseListActivity");
 					}

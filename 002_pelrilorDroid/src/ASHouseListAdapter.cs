@@ -124,7 +124,7 @@ namespace pelrilor.Droid
                 holder.VrIcon = convertView.FindViewById<ImageView>(Resource.Id.ivVr);
                 // The original price is drawn struck through. Setting this once is enough because
                 // the flag stays on the reused TextView.
-                holder.PrePrice.Paint.Flags = PaintFlags.StrikeThruText;
+                holder.PrePrice.Paint.Flags |= PaintFlags.StrikeThruText;
                 holder.EditCover = convertView.FindViewById(Resource.Id.layoutEditCover);
                 holder.EditCover.Visibility = ViewStates.Invisible;
 
@@ -241,14 +241,15 @@ namespace pelrilor.Droid
         }
 
         /// <summary>
-        /// Strips the 萬元 unit from both prices and parses them, so a price that is not numeric
-        /// throws here. The text returned is built from house.discount only, e.g. a discount of 12
-        /// becomes "-12%".
+        /// Strips the 萬元 unit from both prices and parses them; a price that is not numeric
+        /// (e.g. "面議") parses as 0. The text returned is built from house.discount only, e.g. a
+        /// discount of 12 becomes "-12%".
         /// </summary>
         private string CalDiscount(ASHbHouse house)
         {
-            float preValue = float.Parse(house.prePrice.Replace("萬元", ""));
-            float value = float.Parse(house.totalPrice.Replace("萬元", ""));
+            float preValue, value;
+            float.TryParse(house.prePrice.Replace("萬元", ""), out preValue);
+            float.TryParse(house.totalPrice.Replace("萬元", ""), out value);
             float result = (preValue - value) / preValue;
 
             return "-" + house.discount + "%";

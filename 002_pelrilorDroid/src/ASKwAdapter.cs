@@ -84,15 +84,19 @@ namespace pelrilor.Droid
                 holder = convertView.Tag as ViewHolder;
             }
             string keyword = mList[position];
-            // Handlers are added on each bind, so a recycled row can fire more than once per tap.
-            holder.LayoutItem.Click += (sender, e) =>
+            // Each bind swaps the row's handlers for its own, so a recycled row acts once per tap,
+            // on the keyword and position it shows now.
+            holder.LayoutItem.Click -= holder.ItemClick;
+            holder.ItemClick = (sender, e) =>
             {
                 mKeyWordActivity.ShowProgress();
                 mKeyWordActivity.SetKeyword(keyword);
                 mKeyWordActivity.DelayHideProgress(300);
             };
+            holder.LayoutItem.Click += holder.ItemClick;
             holder.Title.Text = keyword;
-            holder.RemoveButton.Click += (sender, e) =>
+            holder.RemoveButton.Click -= holder.RemoveClick;
+            holder.RemoveClick = (sender, e) =>
             {
                 if (isClickButon)
                 {
@@ -105,6 +109,7 @@ namespace pelrilor.Droid
                 mKeyWordActivity.RefreshAdapter();
                 mKeyWordActivity.DelayHideProgress(500);
             };
+            holder.RemoveButton.Click += holder.RemoveClick;
             return convertView;
         }
 
@@ -165,6 +170,8 @@ namespace pelrilor.Droid
             public LinearLayout LayoutItem;
             public TextView Title;
             public ImageButton RemoveButton;
+            public EventHandler ItemClick;
+            public EventHandler RemoveClick;
         }
     }
 }

@@ -82,7 +82,6 @@ namespace pelrilor.Droid
                     ((MainApplication)Application).ShowInfoAlert(this, "搜尋到0物件");
                 }
             }, null);
-            // The failure subscription is never removed in OnStop, unlike the success one.
             Xamarin.Forms.MessagingCenter.Subscribe<ASRequestManager>(this, Consts.N_GET_HOUSES_FAILED, (arg1) =>
             {
                 ProgressDialogUtil.Dismiss();
@@ -98,6 +97,7 @@ namespace pelrilor.Droid
         {
             base.OnStop();
             Xamarin.Forms.MessagingCenter.Unsubscribe<ASRequestManager, List<ASHb>>(this, Consts.N_GET_HOUSES_OK);
+            Xamarin.Forms.MessagingCenter.Unsubscribe<ASRequestManager>(this, Consts.N_GET_HOUSES_FAILED);
         }
 
         /// <summary>

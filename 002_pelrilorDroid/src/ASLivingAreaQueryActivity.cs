@@ -95,6 +95,7 @@ namespace pelrilor.Droid
         {
             base.OnStop();
 
+            MessagingCenter.Unsubscribe<ASLivingAreaQueryAdapter, ASCondition>(this, Consts.N_QUERY_CONDITION_CHANGED);
             MessagingCenter.Unsubscribe<ASRequestManager>(this, Consts.N_GET_REGIONS);
             MessagingCenter.Unsubscribe<ASRequestManager, List<ASLivingArea>>(this, Consts.N_GET_LIVING_AREA);
         }
@@ -214,7 +215,7 @@ namespace pelrilor.Droid
                         intent.PutExtra("isFromLivingAreaQuery", true);
                         intent.PutExtra("isBackFromMap", isBackFromMap);
                         StartActivityForResult(intent, REQUEST_CODE_FROM_LIST);
-                        OverridePendingTransition(Resource.Animation.push_left_in, Resource.Animation.push_right_in);
+                        OverridePendingTransition(Resource.Animation.push_left_in, Resource.Animation.push_out_left);
                         // Reset after being handed to the list, so a later search starts in list
                         // mode unless the list returns the flag again.
                         isBackFromMap = false;

@@ -100,14 +100,15 @@ namespace pelrilor.Droid
 				
 			//---
 			holder.layoutLine.Visibility = ViewStates.Visible;
+			// The handler of the row's last bind is removed before the text is set, and this bind's
+			// added after it, so a recycled view writes only into the field of the row it shows.
+			holder.editTextValue.TextChanged -= holder.textChanged;
 
 			if ( position == 0 ) {
 				holder.textViewTitle.Text = "貸款年限";
 				holder.textViewUnit.Text = "年";
 				holder.editTextValue.Text = mTotalYears;
-				// A handler is added on every bind, so a recycled view accumulates handlers; each
-				// one writes the current text into the field of the row it was bound for.
-				holder.editTextValue.TextChanged += delegate {
+				holder.textChanged = delegate {
 					mTotalYears = holder.editTextValue.Text;
 				};
 			}
@@ -115,7 +116,7 @@ namespace pelrilor.Droid
 				holder.textViewTitle.Text = "寬限期";
 				holder.textViewUnit.Text = "年";
 				holder.editTextValue.Text = mGrace;
-				holder.editTextValue.TextChanged += delegate {
+				holder.textChanged = delegate {
 					mGrace = holder.editTextValue.Text;
 				};
 			}
@@ -123,7 +124,7 @@ namespace pelrilor.Droid
 				holder.textViewTitle.Text = "貸款金額";
 				holder.textViewUnit.Text = "萬元";
 				holder.editTextValue.Text = mLoans;
-				holder.editTextValue.TextChanged += delegate {
+				holder.textChanged = delegate {
 					mLoans = holder.editTextValue.Text;
 				};
 			}
@@ -131,13 +132,14 @@ namespace pelrilor.Droid
 				holder.textViewTitle.Text = "貸款利率";
 				holder.textViewUnit.Text = "%";
 				holder.editTextValue.Text = mInterestRate;
-				holder.editTextValue.TextChanged += delegate {
+				holder.textChanged = delegate {
 					mInterestRate = holder.editTextValue.Text;
 				};
 
 				// The last row hides its separator line.
 				holder.layoutLine.Visibility = ViewStates.Gone;
 			}
+			holder.editTextValue.TextChanged += holder.textChanged;
 
 			return convertView;
 		}
@@ -151,6 +153,7 @@ namespace pelrilor.Droid
 			public TextView textViewUnit;
 
 			public EditText editTextValue;
+			public EventHandler<TextChangedEventArgs> textChanged;
 
 			public LinearLayout layoutLine;
 		}
@@ -178,31 +181,36 @@ namespace pelrilor.Droid
 		public void CalculateLoans () {
 
 			// 貸款
+			// A value that is empty or no number (e.g. ".") counts as 0.
 			float lLoanVal = 0;
-			if ( ! mLoans.Equals ("") ) {
+			if ( float.TryParse ( mLoans, out lLoanVal ) ) {
 				// Input is in units of 10000, e.g. "700" becomes 7,000,000.
-				lLoanVal = float.Parse(mLoans) * 10000;
+				lLoanVal = lLoanVal * 10000;
 			}
 
 			// 寬限期
 			int lGraceByMonth = 0;
-			if ( ! mGrace.Equals ("") ) {
-				lGraceByMonth = System.Convert.ToInt32 ( mGrace ) * 12;
+			double lGrace;
+			if ( double.TryParse ( mGrace, out lGrace ) ) {
+				// Years may have a fraction: 1.5 years are 18 months.
+				lGraceByMonth = System.Convert.ToInt32 ( lGrace * 12 );
 			}
 
 			// 年限
 			int lYearByMonth = 0;
-			if ( ! mTotalYears.Equals ("") ) {
+			double lYears;
+			if ( double.TryParse ( mTotalYears, out lYears ) ) {
 				// Months left to repay after the grace period, e.g. 20 years with 2 years grace
 				// gives 240 - 24 = 216.
-				lYearByMonth = System.Convert.ToInt32 ( mTotalYears ) * 12 - lGraceByMonth;
+				lYearByMonth = System.Convert.ToInt32 ( lYears * 12 ) - lGraceByMonth;
 			}
 
 			// 利率
 			double lRateVal = 0;
-			if ( ! mInterestRate.Equals ("") ) {
+			float lRate;
+			if ( float.TryParse ( mInterestRate, out lRate ) ) {
 				// Annual percent to monthly fraction, e.g. 2.5 gives 0.025 / 12 ≈ 0.002083.
-				lRateVal = float.Parse(mInterestRate) / 100.0 / 12.0;
+				lRateVal = lRate / 100.0 / 12.0;
 			}
 
 			//---

@@ -194,6 +194,7 @@ namespace pelrilor.Droid
 		private void ShowMapFragemnt(string name)
 		{
 			try {
+				mTextViewTitle.Text = name == Consts.COND_BY_LOCATION ? "地圖搜尋" : "區域搜尋";
 				FragmentTransaction transaction = FragmentManager.BeginTransaction();
 				ASMapFragment mF = FragmentManager.FindFragmentByTag<ASMapFragment>(Consts.CF_MAP_PROTOCOL);
 				if (mF == null) {//replace

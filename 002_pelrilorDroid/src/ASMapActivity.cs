@@ -569,20 +569,22 @@ namespace pelrilor.Droid
             // Geocoding runs on a worker thread. The camera move and request are posted back to
             // the UI thread, where the map must be used.
             new Thread(async () => {
-        
-                Geocoder gc = new Geocoder(this, Java.Util.Locale.TraditionalChinese);
-                IList<Android.Locations.Address> addresses = await gc.GetFromLocationNameAsync(address, 1);
-                
-                // With no match nothing happens, and the map stays where it was with no request
-                // sent.
-                if (addresses.Count > 0) {
-                    Android.Locations.Address addr = addresses[0];
-                    LatLng latlng = new LatLng(addr.Latitude, addr.Longitude);
-                    this.RunOnUiThread (() => {
-                        MapMoveAndRequest(latlng);
-                    });
+                try {
+                    Geocoder gc = new Geocoder(this, Java.Util.Locale.TraditionalChinese);
+                    IList<Android.Locations.Address> addresses = await gc.GetFromLocationNameAsync(address, 1);
+                    
+                    // With no match, or when the geocoder fails (no service or network), nothing
+                    // happens, and the map stays where it was with no request sent.
+                    if (addresses.Count > 0) {
+                        Android.Locations.Address addr = addresses[0];
+                        LatLng latlng = new LatLng(addr.Latitude, addr.Longitude);
+                        this.RunOnUiThread (() => {
+                            MapMoveAndRequest(latlng);
+                        });
+                    }
+                } catch (System.Exception ex) {
+                    Console.WriteLine(ex);
                 }
-                
             }).Start();
         }
         
@@ -945,7 +947,7 @@ namespace pelrilor.Droid
                 int widthMeasureSpec = 0;
                 int heightMeasureSpec = 0;
                 view.Measure(widthMeasureSpec,heightMeasureSpec);
-                view.Layout(0,0,widthMeasureSpec,heightMeasureSpec);
+                view.Layout(0,0,view.MeasuredWidth,view.MeasuredHeight);
                 Console.WriteLine("-view = ({0}, {1})", view.MeasuredWidth, view.MeasuredHeight);
                 
                 // Argb4444 uses 2 bytes per pixel, half the memory of Argb8888.

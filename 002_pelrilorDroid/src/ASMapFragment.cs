@@ -323,7 +323,8 @@ namespace pelrilor.Droid
 					multipleView.Visibility = ViewStates.Gone;
 					TextView tv				=(TextView)customView.FindViewById (Resource.Id.textview_price);
 					ASHbHouse hbHouse 		= group.groups.First () as ASHbHouse;
-					tv.Text 				= hbHouse.totalPrice + "|" + hbHouse.floorSpace;
+					// A store (shown with 顯示加盟店) has no price: its name is shown.
+					tv.Text 				= hbHouse != null ? hbHouse.totalPrice + "|" + hbHouse.floorSpace : group.groups.First ().name;
 				} else {
 					singleView.Visibility 	= ViewStates.Gone;
 					multipleView.Visibility = ViewStates.Visible;
@@ -339,7 +340,7 @@ namespace pelrilor.Droid
 
 				customView.Measure(measureSpecWidth, measuredHeight);
 				// Layout the view, give the actual available size to the view. 
-				customView.Layout(0, 0, measureSpecWidth, measuredHeight);
+				customView.Layout(0, 0, customView.MeasuredWidth, customView.MeasuredHeight);
 
 				Bitmap bitmap = Bitmap.CreateBitmap (customView.MeasuredWidth, customView.MeasuredHeight, Bitmap.Config.Argb4444);
 

@@ -44,8 +44,9 @@ namespace pelrilor.Droid
             mTransactionOff = FindViewById<LinearLayout>(Resource.Id.AS_QueryConditionView_Tab_TransactionOff);
             ImageButton searchBtn = FindViewById<ImageButton>(Resource.Id.AS_QueryConditionView_SearchButton);
             // The off layout of the current tab and the on layout of the other tab are hidden, so
-            // sale shows as selected when the screen opens. Only the two off layouts get click
-            // handlers, and no case in OnClickListener handles them.
+            // sale shows as selected when the screen opens, and price once the query type is read
+            // below. Only the two off layouts get click handlers, and no case in OnClickListener
+            // handles them: the caller fixes the query type.
             mSaleOff.Visibility = ViewStates.Gone;
             mTransactionOn.Visibility = ViewStates.Gone;
             mSaleOff.Click += OnClickListener;
@@ -67,6 +68,13 @@ namespace pelrilor.Droid
             if (mQueryType == null)
             {
                 mQueryType = "sale";
+            }
+            if (mQueryType == "price")
+            {
+                mSaleOn.Visibility = ViewStates.Gone;
+                mSaleOff.Visibility = ViewStates.Visible;
+                mTransactionOn.Visibility = ViewStates.Visible;
+                mTransactionOff.Visibility = ViewStates.Gone;
             }
             if (latitude == null)
             {

@@ -51,7 +51,8 @@ public class ASQueryAdapter : BaseAdapter {
     {
         mContext = context;
         mInflater = LayoutInflater.From(context);
-        mCondition = cond;
+        // Without a condition the adapter keeps its own new one.
+        mCondition = cond ?? mCondition;
         prepare();
 
         // When region data for the county arrives, a price query by region with no street yet

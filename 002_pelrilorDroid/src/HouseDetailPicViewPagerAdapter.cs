@@ -64,10 +64,9 @@ namespace pelrilor.Droid
 
 				ImageView imageView = view as ImageView;
 				Drawable drawable = imageView.Drawable;
-				// The cast throws when no bitmap was set, for example while the download is still
-				// running; the catch then also skips RemoveView, so that page stays attached.
-				BitmapDrawable bitmapDrawable = (BitmapDrawable)drawable;
-				Bitmap bitmap = bitmapDrawable.Bitmap;
+				// No bitmap is set while the download is still running: the page is just removed.
+				BitmapDrawable bitmapDrawable = drawable as BitmapDrawable;
+				Bitmap bitmap = bitmapDrawable?.Bitmap;
 				if (bitmap!=null) {
 					// The bitmap is detached from the view before it is recycled so the view never
 					// draws a recycled bitmap.

@@ -211,8 +211,9 @@ namespace pelrilor.Droid
 				// item, not the image view.
 				ImageView imageView = convertView.FindViewById<ImageView>(Resource.Id.imageView);
 				Drawable drawable = imageView.Drawable;
-				BitmapDrawable bitmapDrawable = (BitmapDrawable)drawable;
-				Bitmap bitmap = bitmapDrawable.Bitmap;
+				// No bitmap is set while the download is still running: the page is just removed.
+				BitmapDrawable bitmapDrawable = drawable as BitmapDrawable;
+				Bitmap bitmap = bitmapDrawable?.Bitmap;
 				if (bitmap!=null) {
 					imageView.SetImageBitmap (null);
 					bitmap.Recycle ();

@@ -1023,8 +1023,19 @@ namespace pelrilor.Droid
 		//子公司大數據
 		public void ReportBigData(BigData data)
 		{
-			string urlSuffix = CreatePvdata(data);
-			ASRequestManager.Instance().ReportBigData(data, urlSuffix, Consts.AES_IV);
+			string iv = NewAesIV();
+			string urlSuffix = CreatePvdata(data, iv);
+			ASRequestManager.Instance().ReportBigData(data, urlSuffix, iv);
+		}
+
+		// Each report is encrypted under an IV of its own, sent beside it: 16 random characters
+		// whose UTF-8 bytes are the IV.
+		private static string NewAesIV()
+		{
+			byte[] bytes = new byte[12];
+			using (var rng = RandomNumberGenerator.Create())
+				rng.GetBytes(bytes);
+			return Convert.ToBase64String(bytes);
 		}
 
 		/// <summary>
@@ -1032,7 +1043,7 @@ namespace pelrilor.Droid
 		/// encrypted and Base64-encoded. Empty page fields are replaced with None on the caller's
 		/// object itself.
 		/// </summary>
-		private string CreatePvdata(BigData data)
+		private string CreatePvdata(BigData data, string iv)
 		{
 			string result = "";
 
@@ -1047,7 +1058,7 @@ namespace pelrilor.Droid
 			result += "&referrer=" + data.prev_page;
 
 			//UTC time
-			double unixTime = DateTime.Now.Subtract(new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds;
+			double unixTime = DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds;
 			// Convert.ToInt32 rounds to the nearest second. Values above Int32.MaxValue,
 			// 2147483647 seconds, would throw.
 			int unixTimeStamp = Convert.ToInt32(unixTime);
@@ -1063,21 +1074,21 @@ namespace pelrilor.Droid
 			else
 				result += "&deviceid=unknown";
 
-			return EncryptAES(result);
+			return EncryptAES(result, iv);
 		}
 
 		/// <summary>
-		/// The key and IV are the UTF-8 bytes of the constants, so their byte lengths must be valid
+		/// The key and IV are the UTF-8 bytes of AES_KEY and iv, so their byte lengths must be valid
 		/// AES sizes: 16, 24 or 32 bytes for the key and 16 for the IV. Padding is left at the
 		/// default.
 		/// </summary>
-		private string EncryptAES(string source)
+		private string EncryptAES(string source, string iv)
 		{
 			byte[] SrcData = Encoding.UTF8.GetBytes(source);
 
 			RijndaelManaged RijndaelCipher = new RijndaelManaged();
 			RijndaelCipher.Key = Encoding.UTF8.GetBytes(Consts.AES_KEY);
-			RijndaelCipher.IV = Encoding.UTF8.GetBytes(Consts.AES_IV);
+			RijndaelCipher.IV = Encoding.UTF8.GetBytes(iv);
 			RijndaelCipher.Mode = CipherMode.CBC;
 
 			ICryptoTransform Transform = RijndaelCipher.CreateEncryptor();
@@ -1088,13 +1099,13 @@ namespace pelrilor.Droid
 		}
 
 		//解密
-		public static string DecryptAES(string source)
+		public static string DecryptAES(string source, string iv)
 		{
 			byte[] SrcData = System.Convert.FromBase64String(source);
 
 			RijndaelManaged RijndaelCipher = new RijndaelManaged();
 			RijndaelCipher.Key = Encoding.UTF8.GetBytes(Consts.AES_KEY);
-			RijndaelCipher.IV = Encoding.UTF8.GetBytes(Consts.AES_IV);
+			RijndaelCipher.IV = Encoding.UTF8.GetBytes(iv);
 			RijndaelCipher.Mode = CipherMode.CBC;
 
 			ICryptoTransform Transform = RijndaelCipher.CreateDecryptor();
@@ -1708,7 +1719,8 @@ namespace pelrilor.Droid
 		{
 			string deviceId = "";
 			//Android 8.0(Android O) 获取IMEI 和 SERIAL是未知
-			if ((int)Build.VERSION.SdkInt >= 26)
+			// Without the phone-state permission the IMEI can't be read either: the Android ID is used.
+			if ((int)Build.VERSION.SdkInt >= 26 || checkSelfPermission(Android.Manifest.Permission.ReadPhoneState) == false)
 				deviceId = Android.Provider.Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Android.Provider.Settings.Secure.AndroidId);
 			else
 			{

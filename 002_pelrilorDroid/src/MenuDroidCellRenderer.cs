@@ -23,7 +23,8 @@ namespace pelrilor.Droid
             else
             {
                 // A recycled view still carries the handler on the cell it showed before.
-                // Detaching it stops old cells from pushing updates into this view.
+                // Detaching it stops old cells from pushing updates into this view, when this
+                // renderer handed it out; the handlers of other renderers check the view below.
                 mCell.mCell.PropertyChanged -= OnMenuCellPropertyChanged;
             }
             cell.PropertyChanged += OnMenuCellPropertyChanged;
@@ -34,12 +35,15 @@ namespace pelrilor.Droid
         private void OnMenuCellPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             MenuCell viewModel = (MenuCell)sender;
+            // mCell is the view this renderer handed out last: once it shows another cell, a
+            // change of the cell it showed before is not written into it.
+            if (mCell.mCell != viewModel)
+            {
+                return;
+            }
 
             if (e.PropertyName == MenuCell.CategoryProperty.PropertyName)
             {
-                // mCell is the renderer's field, and it always points at the view handed out most
-                // recently. Any property change is therefore written to that view, whichever cell
-                // raised it.
                 mCell.mCategoryTextView.Text = viewModel.Category;
             }
             else if (e.PropertyName == MenuCell.ImageFileSourceProperty.PropertyName)

@@ -178,8 +178,12 @@ namespace pelrilor.Droid
             options.InPreferredConfig = Bitmap.Config.Rgb565;
 
             Bitmap bitmap = BitmapFactory.DecodeFile(path,options);
-
-           
+            // A file that is no image is dropped from the cache, so the next load downloads it again.
+            if (bitmap == null)
+            {
+                System.IO.File.Delete(path);
+                return;
+            }
 
 
 

@@ -256,9 +256,9 @@ namespace pelrilor.Droid
             
             county = toast;
 
-            // Every county selection adds this handler again, so after n county picks a district
-            // pick runs spinner_ItemSelected2 n times. Each run writes the same value to city, so
-            // the result is unchanged but the handler list keeps growing.
+            // Removed before it is added, so however many county picks there are, a district pick
+            // runs spinner_ItemSelected2 once.
+            spinner2.ItemSelected -= new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected2);
             spinner2.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected2);
             // This runs after county is assigned, so the adapter swap happens while county already
             // holds the new name. Replacing spinner2's adapter makes Android fire a fresh

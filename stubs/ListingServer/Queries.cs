@@ -74,8 +74,9 @@ namespace ListingServer
 			double perPing = unit.Contains("平方公尺") ? 3.305785 : unit.Contains("公畝") ? 0.03305785 : unit.Contains("公頃") ? 0.0003305785 : 1;
 			List<string> types = q.All("type"), functions = q.All("function");
 			string keyword = q.C("keyword") ?? "", living = q.C("livingArea") ?? "";
+			// A price on request ("面議") is in every price range.
 			return data.Element("listings").Elements().Where(l => place(l)
-				&& InRange(Num(V(l, "totalPrice")), q.C("priceStart"), q.C("priceEnd"))
+				&& (Num(V(l, "totalPrice")) == null || InRange(Num(V(l, "totalPrice")), q.C("priceStart"), q.C("priceEnd")))
 				&& InRange(Num(V(l, "floorSpace")) * perPing, q.C("areaStart"), q.C("areaEnd"))
 				&& InRange(Num(Regex.Match(V(l, "layout"), @"(\d+)房").Groups[1].Value), q.C("roomNumberStart"), q.C("roomNumberEnd"))
 				&& InRange(Num(V(l, "houseAge")), q.C("houseAgeStart"), q.C("houseAgeEnd"))
