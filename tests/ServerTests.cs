@@ -155,7 +155,7 @@ namespace pelrilor.Tests
 			Assert.Equal(Manager.GetMenuSearchBadge() + Manager.GetMenuSuggestBadge(), Manager.GetMenuBadge(4));
 			Assert.Contains("subscribed_activity", Listing.Wait<JsonValue>(Consts.N_GET_NOTIFICATION_SUBSCRIBED_OK, () => Manager.DoGetNotificationSubscribedRequestByNews("u-sub", "android")).ToString());
 
-			Assert.True(Listing.Wait(Consts.N_MENU_NOTIFY_DATA_SET_CHANGED, () => Manager.DoCleanSubscribeUnreadRequest("u-sub", "android", "search")));
+			Assert.True(Listing.Wait(Consts.N_CLEAN_SUBSCRIBE_UNREAD_OK, () => Manager.DoCleanSubscribeUnreadRequest("u-sub", "android", "search")));
 			Assert.Equal(0, Manager.GetMenuSearchBadge());
 			Assert.Equal(Manager.GetMenuSuggestBadge(), Manager.GetMenuBadge(4));
 			Assert.True(Listing.Wait(Consts.N_CLEAN_SUBSCRIBE_UNREAD_ERR, () => Manager.DoCleanSubscribeUnreadRequest("u-sub", "android", "nothing")));
