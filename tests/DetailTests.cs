@@ -296,13 +296,16 @@ namespace pelrilor.Tests
 			var seed = new List<ASHbHouse> {
 				new ASHbHouse { uid = "A", totalPrice = "1000萬元", floorSpace = "30坪", houseAge = "10年", prePrice = "1100萬元", updateTime = "2026/12/01 10:00:00" },
 				new ASHbHouse { uid = "B", totalPrice = "1000萬元", floorSpace = "40坪", houseAge = "10年", prePrice = "", updateTime = "2026/12/05 09:00:00" },
-				new ASHbHouse { uid = "C", totalPrice = "800萬元", floorSpace = "30坪", houseAge = "5年", prePrice = "1000萬元", updateTime = "2026/12/01 10:00:00" } };
+				new ASHbHouse { uid = "C", totalPrice = "800萬元", floorSpace = "30坪", houseAge = "5年", prePrice = "1000萬元", updateTime = "2026/12/01 10:00:00" },
+				new ASHbHouse { uid = "D", totalPrice = "面議", floorSpace = "40坪", houseAge = "8年", prePrice = "1500萬元", updateTime = "2026/11/30 10:00:00" } };
 			Home();
 			ComparePrefs.Edit().PutString(Consts.CompareJsonDataKey, JsonConvert.SerializeObject(seed)).Commit();
 			OpenTool(2);
+			// D, priced on request, shows no price cut (as B with no previous price) and sorts so.
+			Assert.Equal(2, Run("show").Split(new[] { "TextView '0%'" }, StringSplitOptions.None).Length - 1);
 			// Each order from the saved one (option 0): price, floor space and age high-low and
 			// low-high, price cut, listing time.
-			string[] orders = { "A B C", "C A B", "B A C", "A C B", "A B C", "C A B", "C A B", "B A C" };
+			string[] orders = { "A B C D", "D C A B", "B D A C", "A C B D", "A B D C", "C D A B", "C A B D", "B A C D" };
 			for (int i = 0; i < orders.Length; i++)
 			{
 				foreach (int option in new[] { 0, i + 1 })

@@ -60,6 +60,12 @@ namespace pelrilor.Tests
 			Run("tap submit");
 			Assert.Equal("Home > SearchActivity > Home", Stack);
 			Assert.Equal("H003", Rows());
+
+			// 新竹市's one listing is priced on request (面議): it is left out of the list.
+			Run("back");
+			Run("pick spinner1 5");
+			Run("tap submit");
+			Assert.Equal(("Home > SearchActivity > Home", ""), (Stack, Rows()));
 		}
 
 		[Fact]

@@ -101,6 +101,16 @@ namespace pelrilor.Tests
 
 			Run("tap button_confirm");
 			Assert.Equal("ASKeyWordActivity > ASKwListActivity > ASHouseDetailActivity", Stack);
+
+			// A price on request (面議) opens it with no price, as from the menu.
+			Home();
+			Run("pick home_list 1");
+			Run("pick spinner1@0 5");   // 新竹市
+			Run("tap AS_QueryConditionView_SearchButton");
+			Until(() => View<ListView>("as_house_list_view").Rows.Count == 1);
+			Run("pick as_house_list_view 0");
+			Assert.DoesNotContain("edittext_value", Run("tap buttonCaluate@1.2"));
+			Assert.Equal(("ASLoansCalcActivity", "NT$ 000"), (ActivityStack.Top.GetType().Name, Text("calcPriceInDate")));
 		}
 
 		[Fact]

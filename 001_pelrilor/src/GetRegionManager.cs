@@ -65,10 +65,10 @@ namespace pelrilor
 				locationdata.name = r.Element("name").Value;
 				locationdata.type = r.Element ("type").Value;	//類型:流程優惠/急售特賣/產權轉讓/一般出售
 				string ss_totalPrice = r.Element ("totalPrice").Value.ToString ();
-				// Only the number in front of '萬' is kept, e.g. "850萬元" gives 850; Int32.Parse
-				// throws on a fractional price.
+				// Only the number in front of '萬' is kept, e.g. "850萬元" gives 850; an object whose
+				// price is no whole number (e.g. "面議") is skipped.
 				string[] arr2 = ss_totalPrice.Split('萬');
-				locationdata.totalPrice = Int32.Parse (arr2 [0]);//現價
+				if (!Int32.TryParse (arr2 [0], out locationdata.totalPrice)) continue;//現價
 				if (locationdata.type.Equals ("urgentDiscount")) {
 					string ss_prePrice = r.Element ("prePrice").Value;
 					string[] arr1 = ss_prePrice.Split('萬');

@@ -94,7 +94,8 @@ namespace pelrilor
 						locationdata.type = r.Element ("type").Value;	//類型:流程優惠/急售特賣/產權轉讓/一般出售
 						string ss_totalPrice = r.Element ("totalPrice").Value;
 						string[] arr2 = ss_totalPrice.Split ('萬');
-						locationdata.totalPrice = Int32.Parse (arr2 [0]);//現價
+						// An object whose price is no whole number (e.g. "面議") is skipped.
+						if (!Int32.TryParse (arr2 [0], out locationdata.totalPrice)) continue;//現價
 						if (locationdata.type.Equals ("urgentDiscount")) {
 							string ss_prePrice = r.Element ("prePrice").Value;
 							string[] arr1 = ss_prePrice.Split ('萬');

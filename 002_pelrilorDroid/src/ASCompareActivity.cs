@@ -632,11 +632,12 @@ namespace pelrilor.Droid
                         {
                             // Price cut percent from the previous and current price, both with the
                             // 萬元 unit removed. For 1000 before and 900 now: (1000 − 900) / 1000 ×
-                            // 100 = 10.00%. A blank previous price shows 0%.
-                            if (house.prePrice != "")
+                            // 100 = 10.00%. A blank previous price, or a price that is no number
+                            // (e.g. "面議"), shows 0%.
+                            float prePrice, totalPrice;
+                            if (float.TryParse(house.prePrice.Replace("萬元", ""), out prePrice) &&
+                                float.TryParse(house.totalPrice.Replace("萬元", ""), out totalPrice))
                             {
-                                var prePrice = float.Parse(house.prePrice.Replace("萬元", ""));
-                                var totalPrice = float.Parse(house.totalPrice.Replace("萬元", ""));
 
                                 var per = (prePrice - totalPrice) / prePrice * 100;
 

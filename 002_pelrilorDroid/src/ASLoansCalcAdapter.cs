@@ -34,15 +34,13 @@ namespace pelrilor.Droid
 
 			this.isFromMenu = isFromMenu;
 
-			// From the menu or with no price, all fields start empty; otherwise they are prefilled
-			// from the listing price.
-			if ( this.isFromMenu || priceStr == null || priceStr.Equals ("") ) {
+			// From the menu or with no price, or one that is no number (e.g. "面議"), all fields
+			// start empty; otherwise they are prefilled from the listing price.
+			if ( this.isFromMenu || ! double.TryParse ( priceStr, out mPrice ) ) {
 				mPrice = 0;
 			}
 			else {
 				//---
-				mPrice = System.Convert.ToDouble ( priceStr );
-
 				mTotalYears = "20";
 				mGrace = "2";
 

@@ -16,11 +16,12 @@ namespace pelrilor.Droid
             return match.Success ? double.Parse(match.Value, CultureInfo.InvariantCulture) : 0;
         }
 
-        // Price cut as the compare table shows it: (prePrice - totalPrice) / prePrice.
+        // Price cut as the compare table shows it: (prePrice - totalPrice) / prePrice, and none
+        // when a price is no number (e.g. "面議").
         public static double Discount(ASHbHouse house)
         {
             double prePrice = Value(house.prePrice);
-            return prePrice > 0 ? (prePrice - Value(house.totalPrice)) / prePrice : 0;
+            return prePrice > 0 && Regex.IsMatch(house.totalPrice ?? "", @"\d") ? (prePrice - Value(house.totalPrice)) / prePrice : 0;
         }
     }
 
