@@ -732,8 +732,6 @@ namespace pelrilor
         {
             try
             {
-                string activity_id_str = activity_id;
-
                 string requestXmlString = "<query tag=\"23434567\">" + "<name>GetStoresByLocation</name>";
                 requestXmlString += "<conditions>";
                 requestXmlString += "<condition name=\"latitude\">" + latitude.ToString(CultureInfo.InvariantCulture) + "</condition>" + "<condition name=\"longitude\">" + longitude.ToString(CultureInfo.InvariantCulture) + "</condition>";
@@ -741,7 +739,7 @@ namespace pelrilor
                 if (activity_id != null && !activity_id.Equals(""))
                 {
                     requestXmlString += "<condition name=\"activity\">";
-                    requestXmlString += activity_id_str;
+                    requestXmlString += activity_id;
                     requestXmlString += "</condition>";
                 }
 

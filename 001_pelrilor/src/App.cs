@@ -9,9 +9,9 @@ namespace pelrilor
 	{
 		public static double statusbar_height;
 
-		public App (double i, double j)
+		public App (double lat, double lng)
 		{
-			MainPage = new MainPageCS (i, j);
+			MainPage = new MainPageCS (lat, lng);
 		}
 	}
 }

@@ -64,7 +64,7 @@ namespace pelrilor
 				locationdata.id = r.Element("id").Value;
 				locationdata.name = r.Element("name").Value;
 				locationdata.type = r.Element ("type").Value;	//類型:流程優惠/急售特賣/產權轉讓/一般出售
-				string ss_totalPrice = r.Element ("totalPrice").Value.ToString ();
+				string ss_totalPrice = r.Element ("totalPrice").Value;
 				// Only the number in front of '萬' is kept, e.g. "850萬元" gives 850; an object whose
 				// price is no whole number (e.g. "面議") is skipped.
 				string[] arr2 = ss_totalPrice.Split('萬');
@@ -75,11 +75,10 @@ namespace pelrilor
 					//計算折扣比
 					locationdata.prePrice = Int32.Parse (arr1 [0]);//原價
 					//计算折扣
-					double sdd = double.Parse(arr2[0]);
-					double add = double.Parse(arr1[0]);
+					double totalPriceValue = double.Parse(arr2[0]);
+					double prePriceValue = double.Parse(arr1[0]);
 					//计算
-					double intDiscount = (1 - Math.Round (sdd/add, 2)) * 100;
-					locationdata.discount = intDiscount;
+					locationdata.discount = (1 - Math.Round (totalPriceValue/prePriceValue, 2)) * 100;
 				} else if (locationdata.type.Equals ("sale")) {
 					locationdata.prePrice = Int32.Parse (arr2 [0]);//原價
 					locationdata.discount = 0;

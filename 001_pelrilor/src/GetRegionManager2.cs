@@ -102,11 +102,10 @@ namespace pelrilor
 							//計算折扣比
 							locationdata.prePrice = Int32.Parse (arr1 [0]);//原價
 							//计算折扣
-							double sdd = double.Parse (arr2 [0]);
-							double add = double.Parse (arr1 [0]);
+							double totalPriceValue = double.Parse (arr2 [0]);
+							double prePriceValue = double.Parse (arr1 [0]);
 							//计算
-							double intDiscount = (1 - Math.Round (sdd / add, 2)) * 100;
-							locationdata.discount = intDiscount;
+							locationdata.discount = (1 - Math.Round (totalPriceValue / prePriceValue, 2)) * 100;
 						} else if (locationdata.type.Equals ("sale")) {
 							locationdata.prePrice = Int32.Parse (arr2 [0]);//原價
 							locationdata.discount = 0;

@@ -16,13 +16,13 @@ namespace pelrilor
 		{
 		}
 
-		public MapPage (double i, double j)
+		public MapPage (double lat, double lng)
 		{
-			lastLatitude = i;
-			lastLongitude = j;
+			lastLatitude = lat;
+			lastLongitude = lng;
 			Title = "艾佳特搜";
 			Map = new CustomMap ();
-			new Worker { map = Map }.DoWork (i, j);
+			new Worker { map = Map }.DoWork (lat, lng);
 			Content = Map;
 		}
 	}

@@ -33,18 +33,17 @@ namespace pelrilor
 		private double oldLongitude;
 		private int selcetcount;
 
-		public void DoWork (double i,double j)
+		public void DoWork (double lat,double lng)
 		{
-			getmapob (i,j);
+			getmapob (lat,lng);
 		}
 			
-		public void getmapob(double i,double j){
-			// i is sent as latitude and j as longitude, the same order as Position(i, j) below.
+		public void getmapob(double lat,double lng){
 			string xml="<query tag=\"23434567\">"+
 				"<name>GetObjectsByLoaction</name>"+
 				"<conditions>"+
-				"<condition name=\"latitude\">"+i.ToString(CultureInfo.InvariantCulture)+"</condition>"+
-				"<condition name=\"longitude\">"+j.ToString(CultureInfo.InvariantCulture)+"</condition>"+
+				"<condition name=\"latitude\">"+lat.ToString(CultureInfo.InvariantCulture)+"</condition>"+
+				"<condition name=\"longitude\">"+lng.ToString(CultureInfo.InvariantCulture)+"</condition>"+
 				"<condition name=\"distance\">500</condition>"+
 				"<condition name=\"transactionType\">sale</condition>"+
 				"<condition name=\"priceStart\">0</condition>"+
@@ -61,30 +60,30 @@ namespace pelrilor
 			string result=client.PostAsync ("http://api.listings.example", content).Result.Content.ReadAsStringAsync ().Result;
 				foreach (XElement node in XDocument.Parse(result).Root.Elements("objects").Elements("object"))
 				{
-					var titletitle=node.Element("name").Value;
+					var title=node.Element("name").Value;
 					var longitude=node.Element("longitude").Value;
 					var latitude=node.Element("latitude").Value;
 					// Pins are deduplicated by name only, so a second listing with the same name
 					// gets no pin, even at a different position.
-					if(!addString(titletitle))
+					if(!addString(title))
 					{
 						double clong = Convert.ToDouble (longitude, CultureInfo.InvariantCulture);
 						double clat = Convert.ToDouble (latitude, CultureInfo.InvariantCulture);
-						var iii=new Position (clat,clong);
+						var position=new Position (clat,clong);
 
-						CustomPin pin3 =  new CustomPin
+						CustomPin pin =  new CustomPin
 						{
 						Pin= new Pin
 						{
 						Type = PinType.Place,
-						Position = iii,
-						Label = titletitle,
-						Address = titletitle
+						Position = position,
+						Label = title,
+						Address = title
 						},
 						Id = "sale",
 						Url = "https://developer.xamarin.com/guides/xamarin-forms/application-fundamentals/custom-renderer/map/customized-pin/"
 						};	
-						map.Pins.Add(pin3.Pin);
+						map.Pins.Add(pin.Pin);
 					}
 				}
 
@@ -92,10 +91,10 @@ namespace pelrilor
 			isselect = false;
 			// Centres on the queried point, not on the pins.
 			map.MoveToRegion( MapSpan.FromCenterAndRadius(
-				new Position (i, j), Distance.FromKilometers (0.3)));
+				new Position (lat, lng), Distance.FromKilometers (0.3)));
 			// Trimming runs after the loop, so the cache can grow past 150 while one response is
 			// processed.
-			cl ();
+			trimList ();
 		}
 
 		/// <summary>
@@ -103,7 +102,7 @@ namespace pelrilor
 		/// 10 removals; names are unique, so each Remove drops exactly one. A removed name is
 		/// treated as new on a later query.
 		/// </summary>
-		private void cl()
+		private void trimList()
 		{
 			if (list.Count > 150) {				
 				int i = list.Count-150;
@@ -159,12 +158,12 @@ namespace pelrilor
 	{
 		MasterPageCS masterPage;
 		HttpClient client;
-		public MainPageCS (double i,double j)
+		public MainPageCS (double lat,double lng)
 		{
 			client = new HttpClient ();
 			masterPage = new MasterPageCS ();
 			Master = masterPage;
-			Detail = new NavigationPage(new MapPage(i,j))  {
+			Detail = new NavigationPage(new MapPage(lat,lng))  {
 				BarTextColor=Color.White
 			};
 			
@@ -339,7 +338,7 @@ namespace pelrilor
 	{
 		HttpClient client = new HttpClient();
 		public ObservableCollection<VeggieViewModel> veggies { get; set; }
-		public MainViewXaml(double i,double j)
+		public MainViewXaml(double lat,double lng)
 		{
 			InitializeComponent();
 
@@ -349,8 +348,8 @@ namespace pelrilor
 			var pairs = new List<KeyValuePair<string, string>>
 				{
 					new KeyValuePair<string, string>("param1", "<query tag=\"23434567\"><name>GetObjectsByLoaction</name>"+
-						"<conditions><condition name=\"latitude\">"+i.ToString(CultureInfo.InvariantCulture)+"</condition>"+
-						"<condition name=\"longitude\">"+j.ToString(CultureInfo.InvariantCulture)+"</condition>"+
+						"<conditions><condition name=\"latitude\">"+lat.ToString(CultureInfo.InvariantCulture)+"</condition>"+
+						"<condition name=\"longitude\">"+lng.ToString(CultureInfo.InvariantCulture)+"</condition>"+
 						"<condition name=\"distance\">500</condition>" +
 						"<condition name=\"transactionType\">sale</condition>"+
 						"<condition name=\"priceStart\">0</condition>"+

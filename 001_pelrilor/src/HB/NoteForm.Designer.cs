@@ -14,35 +14,29 @@ namespace HB
 		private static void __ENCAddToList(object value)
 		{
 			int i;
-			int valueListCount;
-			System.WeakReference wr;
+			int readIndex;
 			System.Collections.Generic.List<System.WeakReference> list = global::HB.NoteForm.__ENCList;
 			bool lockTaken = false;
 			int num;
-			bool hasAlivedWeakReference;
-			bool flag;
 			try
 			{
 				System.Threading.Monitor.Enter(list, ref lockTaken);
 				if (global::HB.NoteForm.__ENCList.Count == global::HB.NoteForm.__ENCList.Capacity)
 				{
 					i = 0;
-					int i2 = 0;
 					num = global::HB.NoteForm.__ENCList.Count - 1;
-					valueListCount = i2;
-					while (valueListCount <= num)
+					readIndex = 0;
+					while (readIndex <= num)
 					{
-						wr = global::HB.NoteForm.__ENCList[valueListCount];
-						if (wr.IsAlive)
+						if (global::HB.NoteForm.__ENCList[readIndex].IsAlive)
 						{
-							hasAlivedWeakReference = valueListCount != i;
-							if (hasAlivedWeakReference)
+							if (readIndex != i)
 							{
-								global::HB.NoteForm.__ENCList[i] = global::HB.NoteForm.__ENCList[valueListCount];
+								global::HB.NoteForm.__ENCList[i] = global::HB.NoteForm.__ENCList[readIndex];
 							}
 							i = checked(i + 1);
 						}
-						valueListCount = checked(valueListCount + 1);
+						readIndex = checked(readIndex + 1);
 					}
 					global::HB.NoteForm.__ENCList.RemoveRange(i, global::HB.NoteForm.__ENCList.Count - i);
 					global::HB.NoteForm.__ENCList.Capacity = global::HB.NoteForm.__ENCList.Count;
@@ -51,8 +45,7 @@ namespace HB
 			}
 			finally
 			{
-				flag = lockTaken;
-				if (flag)
+				if (lockTaken)
 				{
 					System.Threading.Monitor.Exit(list);
 				}
