@@ -341,43 +341,35 @@ namespace pelrilor.Droid
                     }
                     else if (selectedItem == 1)
                     {
-                        ComparePriceDecending cpd = new ComparePriceDecending();
-                        mHbHouseList = mHbHouseList.OrderBy(h => h, cpd).ToList();
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, new ComparePriceDecending()).ToList();
                     }
                     else if (selectedItem == 2)
                     {
-                        ComparePrice cp = new ComparePrice();
-                        mHbHouseList = mHbHouseList.OrderBy(h => h, cp).ToList();
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, new ComparePrice()).ToList();
                     }
                     else if (selectedItem == 3)
                     {
-                        CompareFloorSpaceDecending cfsd = new CompareFloorSpaceDecending();
-                        mHbHouseList = mHbHouseList.OrderBy(h => h, cfsd).ToList();
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, new CompareFloorSpaceDecending()).ToList();
                     }
                     else if (selectedItem == 4)
                     {
-                        CompareFloorSpace cfs = new CompareFloorSpace();
-                        mHbHouseList = mHbHouseList.OrderBy(h => h, cfs).ToList();
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, new CompareFloorSpace()).ToList();
                     }
                     else if (selectedItem == 5)
                     {
-                        CompareHouseAgeDecending chad = new CompareHouseAgeDecending();
-                        mHbHouseList = mHbHouseList.OrderBy(h => h, chad).ToList();
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, new CompareHouseAgeDecending()).ToList();
                     }
                     else if (selectedItem == 6)
                     {
-                        CompareHouseAge cha = new CompareHouseAge();
-                        mHbHouseList = mHbHouseList.OrderBy(h => h, cha).ToList();
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, new CompareHouseAge()).ToList();
                     }
                     else if (selectedItem == 7)
                     {
-                        CompareDiscount cdd = new CompareDiscount();
-                        mHbHouseList = mHbHouseList.OrderBy(h => h, cdd).ToList();
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, new CompareDiscount()).ToList();
                     }
                     else if (selectedItem == 8)
                     {
-                        CompareUpdateTime cdt = new CompareUpdateTime();
-                        mHbHouseList = mHbHouseList.OrderBy(h => h, cdt).ToList();
+                        mHbHouseList = mHbHouseList.OrderBy(h => h, new CompareUpdateTime()).ToList();
                     }
 
                     resetCompareListView();
@@ -434,7 +426,6 @@ namespace pelrilor.Droid
 
             DisplayMetrics metrics = Resources.DisplayMetrics;
 
-            int top_textView_height = ConvertDpToPixels(45);
             var height = metrics.HeightPixels - ConvertDpToPixels(45);
 
             var textViewHeight = (int)(height * 0.08) + 30;
@@ -443,13 +434,8 @@ namespace pelrilor.Droid
             var rowTextViewWidth = rowTextViewHeight * 2;
             var logoTextViewHeight = (int)(rowTextViewWidth * 0.75);
 
-            // Total width of the house columns, one column width per house; the header column is
-            // not counted here.
-            var houseCount = rowTextViewWidth * mHbHouseList.Count; // 去除上方block
-            var houseViewHeight = rowTextViewHeight + houseCount; // 加入上方block
-
             // Overlay height: photo row plus the 8 data rows under it.
-            var houseViewWidth = logoTextViewHeight + (textViewHeight * 8);
+            var editViewHeight = logoTextViewHeight + (textViewHeight * 8);
 
             //生成上方block layout
             LinearLayout layoutFirstRow = new LinearLayout(this);
@@ -480,7 +466,7 @@ namespace pelrilor.Droid
                     var logoImageHeight = (int)(textViewHeight * 1.4);                  // visable logo height
 
                     //建立進入編輯的layout
-                    createEditView(houseLayout, rowTextViewWidth, houseViewWidth, logoImageHeight, index, item);
+                    createEditView(houseLayout, rowTextViewWidth, editViewHeight, logoImageHeight, index, item);
 
                     mLayoutScroll.AddView(houseLayout);
                     index += 1;
@@ -510,9 +496,7 @@ namespace pelrilor.Droid
             imageButton.Tag = 0;
             imageButton.Click += (sender, e) =>
             {
-                var state = imageButton.Selected;
-
-                imageButton.Selected = !state;
+                imageButton.Selected = !imageButton.Selected;
             };
 
             var logoLayouParams = new RelativeLayout.LayoutParams(logo_height, logo_height);
@@ -523,9 +507,7 @@ namespace pelrilor.Droid
 
             editLayout.Click += (sender, e) =>
             {
-                var state = imageButton.Selected;
-
-                imageButton.Selected = !state;
+                imageButton.Selected = !imageButton.Selected;
             };
 
             houseLayout.AddView(editLayout);
@@ -697,7 +679,7 @@ namespace pelrilor.Droid
             {
                 if (house == null) { return; }
 
-                var app = (MainApplication)((Activity)this).Application;
+                var app = (MainApplication)Application;
 
                 // The whole compare list is shared through the application object, so detail
                 // paging follows this screen's current order, and index points into it.
@@ -711,8 +693,8 @@ namespace pelrilor.Droid
                     goBackHouseDetail.PutExtra("HouseID", house.uid);
                     goBackHouseDetail.PutExtra("CurrentIndex", index);
                     SetResult(Result.Ok, goBackHouseDetail);
-                    ((Activity)this).Finish();
-                    ((Activity)this).OverridePendingTransition(Resource.Animation.anim_back_enter, Resource.Animation.anim_back_exit);
+                    Finish();
+                    OverridePendingTransition(Resource.Animation.anim_back_enter, Resource.Animation.anim_back_exit);
                 }
                 else
                 {
@@ -725,7 +707,7 @@ namespace pelrilor.Droid
                     intent.PutExtra("now_page", Consts.kBdScreenHouseDetail);
 
                     StartActivity(intent);
-                    ((Activity)this).OverridePendingTransition(Resource.Animation.anim_enter, Resource.Animation.anim_exit);
+                    OverridePendingTransition(Resource.Animation.anim_enter, Resource.Animation.anim_exit);
                 }
             };
         }
@@ -827,7 +809,7 @@ namespace pelrilor.Droid
                     Toast.MakeText(this, "請勾選物件進行刪除", ToastLength.Short).Show();
                 }
 
-                isEdit = isEdit ? false : true;
+                isEdit = !isEdit;
             }
             catch (System.Exception e)
             {

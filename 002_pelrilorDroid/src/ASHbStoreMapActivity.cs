@@ -82,7 +82,7 @@ namespace pelrilor.Droid
             MessagingCenter.Subscribe<ASRequestManager, List<ASHb>>(this, Consts.N_GET_HB_STORE, (sender, hbStoreList) =>
             {
                 mTotalList = new List<ASHb>(hbStoreList);
-                GeocodeToConsoleAsync();
+                GeocodeMissingStoreLocations();
 
                 if (mTotalList.Count == 0)
                 {
@@ -172,8 +172,7 @@ namespace pelrilor.Droid
             try
             {
                 View v = sender as View;
-                int id = v.Id;
-                switch (id)
+                switch (v.Id)
                 {
                     //--- navigation bar ---
                     case Resource.Id.btnBack:
@@ -317,9 +316,7 @@ namespace pelrilor.Droid
                 foreach (ASHbGroup group in mGroups)
                 {
                     Bitmap bitmap = CreateBitmap(group);
-                    int w = bitmap.Width;
-                    int h = bitmap.Height;
-                    Console.WriteLine("bitmap[{0}] = ({1}, {2})", index, w, h);
+                    Console.WriteLine("bitmap[{0}] = ({1}, {2})", index, bitmap.Width, bitmap.Height);
                     LatLng latlng = new LatLng(group.position.Latitude, group.position.Longitude);
                     MarkerOptions options = new MarkerOptions().Anchor(0.5f, 1).SetPosition(latlng).SetTitle(index.ToString());
                     options.SetIcon(BitmapDescriptorFactory.FromBitmap(bitmap));
@@ -370,9 +367,9 @@ namespace pelrilor.Droid
                 }
 
                 view.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-                int measuredWidth = 0;
-                int measuredHeight = 0;
-                view.Measure(measuredWidth, measuredHeight);
+                int widthMeasureSpec = 0;
+                int heightMeasureSpec = 0;
+                view.Measure(widthMeasureSpec, heightMeasureSpec);
                 view.Layout(0, 0, view.MeasuredWidth, view.MeasuredHeight);
                 Console.WriteLine("-view = ({0}, {1})", view.MeasuredWidth, view.MeasuredHeight);
 
@@ -508,7 +505,7 @@ namespace pelrilor.Droid
                 ASHbStore hbStore = list[position] as ASHbStore;
 
                 Android.Net.Uri number = Android.Net.Uri.Parse("tel:" + hbStore.phone.Trim());
-                Intent dial = new Intent("android.intent.action.DIAL", number);
+                Intent dial = new Intent(Intent.ActionDial, number);
                 StartActivity(dial);
             }
             catch (Exception ex)
@@ -616,7 +613,7 @@ namespace pelrilor.Droid
             }
         }
 
-        private void GeocodeToConsoleAsync()
+        private void GeocodeMissingStoreLocations()
         {
             int index = 0;
             foreach (ASHb item in mTotalList)
@@ -667,7 +664,7 @@ namespace pelrilor.Droid
 
         public ASHbStoreMapAdapter(Context context, List<ASHb> list = null)
         {
-            mInflater = (LayoutInflater)LayoutInflater.From(context);
+            mInflater = LayoutInflater.From(context);
             if (list != null)
             {
                 mList = list;
@@ -694,8 +691,7 @@ namespace pelrilor.Droid
 
         public override Java.Lang.Object GetItem(int position)
         {
-            string uid = mList[position].uid;
-            return uid;
+            return mList[position].uid;
         }
 
         public override long GetItemId(int position)

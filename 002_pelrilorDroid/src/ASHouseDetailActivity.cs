@@ -476,7 +476,6 @@ namespace pelrilor.Droid
                 try
                 {
                     string lineStr = "jp.naver.line.android";
-                    string lineClassName = "jp.naver.line.android.activity.selectchat.SelectChatActivity";
                     var text = mHouse.name + ", http://www.house-listings.example/detail/?sn=" + mHouse.uid;
                     var encodeText = System.Net.WebUtility.UrlEncode(text);
                     string lineUrl = "line://msg/text/" + encodeText;
@@ -491,8 +490,8 @@ namespace pelrilor.Droid
                     else
                     {
                         var uri = "https://play.google.com/store/apps/details?id=jp.naver.line.android&hl=zh_TW";
-                        Android.Net.Uri android1 = Android.Net.Uri.Parse(uri);
-                        Intent intent = new Intent(Intent.ActionView, android1);
+                        Android.Net.Uri playStoreUri = Android.Net.Uri.Parse(uri);
+                        Intent intent = new Intent(Intent.ActionView, playStoreUri);
                         this.StartActivity(intent);
                     }
                 }
@@ -620,7 +619,7 @@ namespace pelrilor.Droid
             LayoutInflater inflater = GetSystemService(Service.LayoutInflaterService) as LayoutInflater;
 
             mListHeaderView = inflater.Inflate(Resource.Layout.LayoutListHeader, null);                   
-            var imageButtonLeft = mListHeaderView.FindViewById<ImageView>(Resource.Id.imageViewMask);     
+            var imgMask = mListHeaderView.FindViewById<ImageView>(Resource.Id.imageViewMask);     
 
             AndroidX.ViewPager.Widget.ViewPager viewpager = mListHeaderView.FindViewById<AndroidX.ViewPager.Widget.ViewPager>(Resource.Id.viewpager);
             // The adapter starts with the empty listing's pictures; the N_GET_OBJECTS_BY_ID
@@ -639,7 +638,7 @@ namespace pelrilor.Droid
             viewpager.LayoutParameters = viewpagerParams;
             // The mask shares the pager's size so that it fully covers the pager until pictures
             // arrive.
-            imageButtonLeft.LayoutParameters = viewpagerParams;
+            imgMask.LayoutParameters = viewpagerParams;
 
             mHeaderViewHeight = height;                                                                 
 
@@ -689,7 +688,7 @@ namespace pelrilor.Droid
                 float prePrice, totalPrice;
                 float.TryParse(mHouse.prePrice.Replace("萬元", ""), out prePrice);
                 float.TryParse(mHouse.totalPrice.Replace("萬元", ""), out totalPrice);
-                var discount = ((float)prePrice - (float)totalPrice) / (float)prePrice;
+                var discount = (prePrice - totalPrice) / prePrice;
                 // The badge shows the discount field taken straight from the listing, not the
                 // value computed on the line above.
                 discountTextView.Text = "-" + mHouse.discount + "%";

@@ -121,8 +121,7 @@ namespace pelrilor.Droid {
 			Xamarin.Forms.MessagingCenter.Subscribe<ASRequestManager, List<ASHb>>(this, Consts.N_GET_HOUSES_OK, ((arg1, list) =>
 				{
 					// update sort title
-					string title = mSortAdapter.GetTitle(0);
-					((TextView)mBtnSortInTop).Text = title;
+					mBtnSortInTop.Text = mSortAdapter.GetTitle(0);
 
 					// The sort title is reset to entry 0 because a new result list arrives
 					// unsorted, so a sort chosen earlier would no longer describe the rows.
@@ -536,7 +535,7 @@ namespace pelrilor.Droid {
 		// MARK: InitNavigationBarItems
 		protected void InitNavigationBarItems()
 		{
-			View header = (View)FindViewById (Resource.Id.custom_title);
+			View header = FindViewById (Resource.Id.custom_title);
 			header.Visibility = ViewStates.Visible;
 
 			// Left & Right
@@ -770,7 +769,7 @@ namespace pelrilor.Droid {
 			mSortView = FindViewById (Resource.Id.as_sort_view);
 			mSortView.Visibility = ViewStates.Gone;
 
-			var backView = (View)FindViewById (Resource.Id.as_sort_background);
+			var backView = FindViewById (Resource.Id.as_sort_background);
 			backView.Click += delegate(object sender, EventArgs e) 
 			{
 				mSortView.Visibility = ViewStates.Gone;
@@ -790,8 +789,7 @@ namespace pelrilor.Droid {
 				mSortView.Visibility = ViewStates.Gone;
 				int index = e.Position;
 
-				string title = mSortAdapter.GetTitle (index);
-				((TextView)mBtnSortInTop).Text = title;
+				mBtnSortInTop.Text = mSortAdapter.GetTitle (index);
 
 				string mode = mSortAdapter.GetMode (index);
 				// Sorting returns a new list for the adapter; mTotalList keeps its order, so a

@@ -250,7 +250,6 @@ namespace pelrilor.Droid
             float preValue, value;
             float.TryParse(house.prePrice.Replace("萬元", ""), out preValue);
             float.TryParse(house.totalPrice.Replace("萬元", ""), out value);
-            float result = (preValue - value) / preValue;
 
             return "-" + house.discount + "%";
         }
@@ -267,7 +266,7 @@ namespace pelrilor.Droid
 
             // The Tag holds the position set during the last bind, so this resolves against the
             // current mList.
-            int position = int.Parse((sender as ImageButton).Tag.ToString());
+            int position = int.Parse(button.Tag.ToString());
             var house = mList[position] as ASHbHouse;
 
             if (isSelected) {

@@ -156,8 +156,7 @@ namespace pelrilor.Droid
         {
             try
             {
-                string kind = Consts.COND_BY_REGION;
-                ASCondition condition = ((MainApplication)Application).LoadCondition(kind,
+                ASCondition condition = ((MainApplication)Application).LoadCondition(Consts.COND_BY_REGION,
                                                                                      "sale",
                                                                                      false);
                 condition.keyword = mKeyWord;
@@ -218,9 +217,9 @@ namespace pelrilor.Droid
         /// </summary>
         private void InitSortView(string type = "sale")
         {
-            mSortView = (View)FindViewById(Resource.Id.layout_kw_list_sort_view);
+            mSortView = FindViewById(Resource.Id.layout_kw_list_sort_view);
             mSortView.Visibility = ViewStates.Gone;
-            View transBg = (View)FindViewById(Resource.Id.opacity_bg);
+            View transBg = FindViewById(Resource.Id.opacity_bg);
             transBg.Click += (sender, e) => 
             {
                 mSortView.Visibility = ViewStates.Gone;

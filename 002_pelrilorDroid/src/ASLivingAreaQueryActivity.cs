@@ -130,8 +130,7 @@ namespace pelrilor.Droid
 
         private void LoadCondition(string type)
         {
-            string query_name = Consts.COND_BY_REGION;
-            mCondition = ((MainApplication)Application).LoadCondition(query_name, type, true);
+            mCondition = ((MainApplication)Application).LoadCondition(Consts.COND_BY_REGION, type, true);
         }
 
         private void SaveCondition()
@@ -141,7 +140,7 @@ namespace pelrilor.Droid
 
         private void InitNavigationBarItems()
         {
-            View layoutTitle = (View)FindViewById(Resource.Id.layoutTitle);
+            View layoutTitle = FindViewById(Resource.Id.layoutTitle);
             layoutTitle.Visibility = ViewStates.Visible;
 
             TextView tvTitle = (TextView)FindViewById(Resource.Id.tvTitle);

@@ -107,10 +107,10 @@ namespace pelrilor.Droid
 		private void createButtonListener() {
 			
 			//---
-			View menuBar = (View) this.FindViewById (Resource.Id.group_menubar);
+			View menuBar = this.FindViewById (Resource.Id.group_menubar);
 			menuBar.Visibility = Android.Views.ViewStates.Visible;
 
-			View secondMenuGroup = (View) this.FindViewById (Resource.Id.secondmenu_group);
+			View secondMenuGroup = this.FindViewById (Resource.Id.secondmenu_group);
 			// The layout is shared with other screens, so the second menu row is hidden and the
 			// title is set here.
 			secondMenuGroup.Visibility = Android.Views.ViewStates.Gone;
@@ -137,7 +137,7 @@ namespace pelrilor.Droid
 			};
 
 			//---
-			View button_back = (View) this.FindViewById (Resource.Id.button_back);
+			View button_back = this.FindViewById (Resource.Id.button_back);
 			button_back.Visibility = Android.Views.ViewStates.Visible;
 
 			//---

@@ -46,8 +46,7 @@ namespace pelrilor.Droid
 
 				// Default loan is 70% of the price, in the same unit as the input, e.g. price 1000
 				// gives loan 700 (ten-thousand units).
-				double lPriceDouble = mPrice * 0.7;
-				mLoans = lPriceDouble.ToString();
+				mLoans = (mPrice * 0.7).ToString();
 				mInterestRate = "2.5";
 			}
 
@@ -216,7 +215,7 @@ namespace pelrilor.Droid
 			double lPowerVal = System.Math.Pow ( lPrincpiteVal, lYearByMonth );
 			// Standard amortisation factor r(1+r)^n / ((1+r)^n - 1); with r = 0 it is 0/0 and
 			// becomes NaN.
-			double lMonthCountVal = ( lPowerVal * lRateVal ) / ( lPowerVal - 1 );
+			double lPaymentFactorVal = ( lPowerVal * lRateVal ) / ( lPowerVal - 1 );
 
 			// 寬限期本息
 			int lInterestVal = System.Convert.ToInt32 ( lLoanVal * lRateVal );
@@ -225,7 +224,7 @@ namespace pelrilor.Droid
 			int lInterestAndPricipiteVal = 0;
 			try {
 				// Converting NaN or an out-of-range value throws, leaving the payment at 0.
-				lInterestAndPricipiteVal = System.Convert.ToInt32( lLoanVal * lMonthCountVal );
+				lInterestAndPricipiteVal = System.Convert.ToInt32( lLoanVal * lPaymentFactorVal );
 			}
 			catch ( System.Exception e ) {
 				e.ToString ();

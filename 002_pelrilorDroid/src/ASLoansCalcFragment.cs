@@ -38,7 +38,7 @@ namespace pelrilor.Droid
         /// <summary>
         /// Used as milliseconds by PostDelayed: one animation step every 20 ms.
         /// </summary>
-        private const long mDelayInSeconds = 20;
+        private const long mDelayInMillis = 20;
 
         /// <summary>
         /// Moves the chart forward 0.0005 per step and posts itself again until the target is
@@ -53,7 +53,7 @@ namespace pelrilor.Droid
                 if (mOffsetIn < mOffsetEndIn)
                 {
                     mOffsetIn += 0.0005f;
-                    mHandler.PostDelayed(delayResetChartInView, mDelayInSeconds);
+                    mHandler.PostDelayed(delayResetChartInView, mDelayInMillis);
                 }
             }
             catch(System.Exception e)
@@ -71,7 +71,7 @@ namespace pelrilor.Droid
                 if (mOffsetOut < mOffsetEndOut)
                 {
                     mOffsetOut += 0.0005f;
-                    mHandler.PostDelayed(delayResetChartOutView, mDelayInSeconds);
+                    mHandler.PostDelayed(delayResetChartOutView, mDelayInMillis);
                 }
             }
             catch (System.Exception e)
@@ -166,8 +166,8 @@ namespace pelrilor.Droid
                 mTextPriceInDate.Text = "NT$ " + convertToPriceString(priceInDate);
                 mTextPriceOutDate.Text = "NT$ " + convertToPriceString(priceOutDate);
 
-                mHandler.PostDelayed(delayResetChartInView, mDelayInSeconds);
-                mHandler.PostDelayed(delayResetChartOutView, mDelayInSeconds);
+                mHandler.PostDelayed(delayResetChartInView, mDelayInMillis);
+                mHandler.PostDelayed(delayResetChartOutView, mDelayInMillis);
             }
             catch(System.Exception e)
             {

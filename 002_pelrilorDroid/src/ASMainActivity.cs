@@ -64,7 +64,7 @@ namespace pelrilor.Droid
 		{
 			mTextViewTitle				= FindViewById<TextView>(Resource.Id.textview_title);
 
-			var vMap = FindViewById(Resource.Id.layout_map);vMap.Visibility = ViewStates.Visible;
+			FindViewById(Resource.Id.layout_map).Visibility = ViewStates.Visible;
 
 			var vButtonLeft 			= FindViewById<ImageButton> (Resource.Id.imagebutton_left);
 			vButtonLeft.Click			+= OnClickListener;
@@ -79,8 +79,8 @@ namespace pelrilor.Droid
 		//  Manager Region for Fragment
 		protected override void OnActivityResult (int requestCode, Result resultCode, Intent data)
 		{
-			// A result code of -1 is Result.Ok, so a cancelled query screen triggers no reload.
-			if (((int)resultCode) == -1 && requestCode == REQUEST_CODE_FROM_QUERY) {
+			// A cancelled query screen triggers no reload.
+			if (resultCode == Result.Ok && requestCode == REQUEST_CODE_FROM_QUERY) {
 
                 //local
 				ASMapFragment mBylocation = FragmentManager.FindFragmentByTag<ASMapFragment> (Consts.CF_MAP_By_LOCATION);
@@ -224,8 +224,8 @@ namespace pelrilor.Droid
 			try {
 				mTextViewTitle.Text = "地圖搜尋";
 				FragmentTransaction transaction = FragmentManager.BeginTransaction();
-				ASMapFragment f3 = new ASMapFragment(Consts.COND_BY_LOCATION);
-				transaction.Replace(Resource.Id.content_frame, f3, Consts.CF_MAP_By_LOCATION);
+				ASMapFragment mapFragment = new ASMapFragment(Consts.COND_BY_LOCATION);
+				transaction.Replace(Resource.Id.content_frame, mapFragment, Consts.CF_MAP_By_LOCATION);
 				transaction.Commit();
 			} catch (Exception ex) {
 				Console.WriteLine (ex);
@@ -252,8 +252,8 @@ namespace pelrilor.Droid
 			try {
 				mTextViewTitle.Text = "即時新聞";
 				FragmentTransaction transaction = FragmentManager.BeginTransaction();
-				ASMessageFragment mapFragment = new ASMessageFragment();
-				transaction.Replace(Resource.Id.content_frame, mapFragment, Consts.CF_MAP_By_MESSAGE);
+				ASMessageFragment messageFragment = new ASMessageFragment();
+				transaction.Replace(Resource.Id.content_frame, messageFragment, Consts.CF_MAP_By_MESSAGE);
 				transaction.Commit();
 			} catch (Exception ex) {
 				Console.WriteLine (ex);
@@ -266,8 +266,8 @@ namespace pelrilor.Droid
 			try {
 				mTextViewTitle.Text = "房貸試算";
 				FragmentTransaction transaction = FragmentManager.BeginTransaction();
-				ASLoansCalcFragment mapFragment = new ASLoansCalcFragment();
-				transaction.Replace(Resource.Id.content_frame, mapFragment, Consts.CF_MAP_By_LOANS_CALC);
+				ASLoansCalcFragment loansCalcFragment = new ASLoansCalcFragment();
+				transaction.Replace(Resource.Id.content_frame, loansCalcFragment, Consts.CF_MAP_By_LOANS_CALC);
 				transaction.Commit();
 			} catch (Exception ex) {
 				Console.WriteLine (ex);
@@ -280,8 +280,8 @@ namespace pelrilor.Droid
 			try {
 				mTextViewTitle.Text = "活動訊息";
 				FragmentTransaction transaction = FragmentManager.BeginTransaction();
-				ASActListFragment mapFragment = new ASActListFragment("");
-				transaction.Replace(Resource.Id.content_frame, mapFragment, Consts.CF_MAP_By_ACT_LIST);
+				ASActListFragment actListFragment = new ASActListFragment("");
+				transaction.Replace(Resource.Id.content_frame, actListFragment, Consts.CF_MAP_By_ACT_LIST);
 				transaction.Commit();
 			} catch (Exception ex) {
 				Console.WriteLine (ex);

@@ -285,7 +285,7 @@ namespace pelrilor.Droid
             if (type == "sale" && !isFromLivingAreaQuery) {
                 List<ASCheckboxData> list = cond.regionDataArray;
                 if (list != null && list.Count > 0) {
-                    bool noItemOn = false;
+                    bool anyItemOn = false;
                     foreach (ASCheckboxData row in list) {
                         if (row.isOn) {
                             if (result.Equals("")) {
@@ -294,12 +294,12 @@ namespace pelrilor.Droid
                                 result += " ...";
                                 break;
                             }
-                            // Set once any row is on, despite the name.
-                            noItemOn = true;
+                            // Set once any row is on.
+                            anyItemOn = true;
                         }
                     }
                     
-                    if (!noItemOn) {
+                    if (!anyItemOn) {
                         result = list[0].title + " ...";
                     }
                 } else {
@@ -555,7 +555,7 @@ namespace pelrilor.Droid
                     // Removing first keeps the listener from being registered twice. Updates come
                     // from GPS every 2000 ms with no minimum distance.
                     mLocationManager.RemoveUpdates(this);
-                    mLocationManager.RequestLocationUpdates("gps", 2000, 0, this);
+                    mLocationManager.RequestLocationUpdates(LocationManager.GpsProvider, 2000, 0, this);
                 } else if (mQueryName == Consts.COND_BY_REGION) {
                     DoTransRequest();
                 }
@@ -761,14 +761,14 @@ namespace pelrilor.Droid
                 
                 // GPS is tried first, then the network provider. Returns null when neither has a
                 // fix or the lookup throws.
-                Android.Locations.Location result = locationManager.GetLastKnownLocation("gps");
+                Android.Locations.Location result = locationManager.GetLastKnownLocation(LocationManager.GpsProvider);
                 if (result != null) {
                     return result;
                 }
                 
                 Criteria criteria = new Criteria();
                 criteria.Accuracy = Accuracy.Fine;
-                result = locationManager.GetLastKnownLocation("network");
+                result = locationManager.GetLastKnownLocation(LocationManager.NetworkProvider);
 
                 return result;
             } catch (System.Exception ex) {
@@ -863,9 +863,7 @@ namespace pelrilor.Droid
                 int i = 0;
                 foreach (ASHbGroup group in mGroups) {
                     Bitmap bitmap = CreateBitmap(group);
-                    int width = bitmap.Width;
-                    int height = bitmap.Height;
-                    Console.WriteLine("bitmap[{0}] = ({1}, {2})", i, width, height);
+                    Console.WriteLine("bitmap[{0}] = ({1}, {2})", i, bitmap.Width, bitmap.Height);
 
                     LatLng latlng = new LatLng(group.position.Latitude, group.position.Longitude);
 
@@ -901,7 +899,7 @@ namespace pelrilor.Droid
         private Bitmap CreateBitmap(ASHbGroup group)
         {
             try {
-                LayoutInflater inflater = GetSystemService("layout_inflater") as LayoutInflater;
+                LayoutInflater inflater = GetSystemService(Context.LayoutInflaterService) as LayoutInflater;
                 View view = inflater.Inflate(Resource.Layout.maps_overlay, null);
                 View layout_single = view.FindViewById(Resource.Id.layout_single);
                 View layout_multiple = view.FindViewById(Resource.Id.layout_multiple);
@@ -982,8 +980,7 @@ namespace pelrilor.Droid
             }
             try {
                 
-                bool showStoreFlag = ASRequestManager.Instance().mCondition.showStore;
-                if (showStoreFlag) {
+                if (ASRequestManager.Instance().mCondition.showStore) {
                     List<ASHb> list = ASRequestManager.Instance().GetShopList();
                     foreach (ASHbStore shop in list) {
                         ASHbGroup group = new ASHbGroup();
@@ -1033,7 +1030,7 @@ namespace pelrilor.Droid
                             
                             if (length <= 250) {
                                 group.groups.Add (source);
-                            };
+                            }
                         } catch (System.Exception ex) {
                             Console.WriteLine(ex);
                         }

@@ -336,9 +336,9 @@ namespace pelrilor.Droid
 				customView.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 				// Zero is MeasureSpec.Unspecified, so the view measures to its own content size.
 				int measureSpecWidth  		= 0;
-				int measuredHeight    		= 0;
+				int measureSpecHeight 		= 0;
 
-				customView.Measure(measureSpecWidth, measuredHeight);
+				customView.Measure(measureSpecWidth, measureSpecHeight);
 				// Layout the view, give the actual available size to the view. 
 				customView.Layout(0, 0, customView.MeasuredWidth, customView.MeasuredHeight);
 
@@ -484,8 +484,7 @@ namespace pelrilor.Droid
 				// start a request.
 				mIsMapDragging = false;
                 Console.WriteLine("OnMarkerClicked = {0}", e.Marker.Title);
-                string vRow 						= e.Marker.Title;
-				int markID							= Convert.ToInt32(vRow);
+				int markID							= Convert.ToInt32(e.Marker.Title);
 				if (markID < 0) {
 					return;
 				}

@@ -60,9 +60,9 @@ public class ASQueryAdapter : BaseAdapter {
         MessagingCenter.Subscribe<ASRequestManager>(this, Consts.N_GET_REGIONS, (obj) => { 
             // update region spinner 
             if (mCondition.name == Consts.COND_BY_REGION && mCondition.transactionType == "price") {
-                string[] regions = ASRequestManager.Instance().GetStreetsBy(mCondition.region);
+                string[] streets = ASRequestManager.Instance().GetStreetsBy(mCondition.region);
                 if (mCondition.street == "") {
-                    mCondition.street = regions[0];
+                    mCondition.street = streets[0];
                     NotifyDataSetChanged();
                     MessagingCenter.Send<pelrilor.Droid.ASQueryAdapter, ASCondition>(this, Consts.N_QUERY_CONDITION_CHANGED, mCondition);
                 }
@@ -368,8 +368,7 @@ public class ASQueryAdapter : BaseAdapter {
         int index = 0;
         for (int i = 0; i < items.Length; i++)
         {
-            var _item = items[i];
-            string str = _item.ToString();
+            string str = items[i].ToString();
             if (str == item) { index = i; break; }
         }
 

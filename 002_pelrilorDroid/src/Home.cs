@@ -23,9 +23,9 @@ namespace pelrilor.Droid
 	[Activity(Label = "Tasky", Icon = "@drawable/icon",ConfigurationChanges=ConfigChanges.Orientation | ConfigChanges.ScreenSize,ScreenOrientation=ScreenOrientation.Portrait)]
 	public class Home : AppCompatActivity
 	{
-		LoactioListAdapter taskList;
+		LoactioListAdapter listAdapter;
 		List<LoactionData> loactiondatalist;
-		ListView taskListView;
+		ListView listView;
 
 		//drawerLayout
 		private DrawerLayout drawerLayout;
@@ -68,7 +68,7 @@ namespace pelrilor.Droid
 			drawerLayout = FindViewById<DrawerLayout>(Resource.Id.drawer_layout);
 			navigationView = FindViewById<NavigationView>(Resource.Id.nav_view);
 
-			taskListView = FindViewById<ListView>(Resource.Id.listView);//所lisview
+			listView = FindViewById<ListView>(Resource.Id.listView);//所lisview
 
 			Button oderbyBtn = FindViewById<Button>(Resource.Id.orderby);//按鈕產生菜單
 			Button searchBtn = FindViewById<Button>(Resource.Id.searchButton);
@@ -83,7 +83,7 @@ namespace pelrilor.Droid
 
 		
 
-		    taskList = new LoactioListAdapter(this, mLists1);//丟資料進去
+		    listAdapter = new LoactioListAdapter(this, mLists1);//丟資料進去
 		    oderbyBtn.Click += delegate
 			{
 				//自然地，需要从Java的View.OnClickListener派生类生成MyOnClickListener的类
@@ -93,89 +93,89 @@ namespace pelrilor.Droid
 				// again.
 				var builder = new AndroidX.AppCompat.App.AlertDialog.Builder(this);
 				View orderbyDialog = this.LayoutInflater.Inflate(Resource.Layout.oderbycontent_view, null);
-				TextView tvaddPrice = orderbyDialog.FindViewById<TextView>(Resource.Id.one);
-				TextView tvCencal = orderbyDialog.FindViewById<TextView>(Resource.Id.two_three);
-				TextView oderdownTotalPrice = orderbyDialog.FindViewById<TextView>(Resource.Id.four_five);
-				TextView odertotalPrice = orderbyDialog.FindViewById<TextView>(Resource.Id.six_seven);
-				TextView odermainSpace = orderbyDialog.FindViewById<TextView>(Resource.Id.eight_nine);
-				TextView oderFans = orderbyDialog.FindViewById<TextView>(Resource.Id.ten_eeleven);
-				TextView oderhousing = orderbyDialog.FindViewById<TextView>(Resource.Id.twelve_thirteen);
-				TextView odercauseAndprovide = orderbyDialog.FindViewById<TextView>(Resource.Id.fourteen_fifteen);
-				TextView oderJul = orderbyDialog.FindViewById<TextView>(Resource.Id.sixteen_one);
+				TextView tvSortDefault = orderbyDialog.FindViewById<TextView>(Resource.Id.one);
+				TextView tvSortPriceDesc = orderbyDialog.FindViewById<TextView>(Resource.Id.two_three);
+				TextView tvSortPriceAsc = orderbyDialog.FindViewById<TextView>(Resource.Id.four_five);
+				TextView tvSortSpaceDesc = orderbyDialog.FindViewById<TextView>(Resource.Id.six_seven);
+				TextView tvSortSpaceAsc = orderbyDialog.FindViewById<TextView>(Resource.Id.eight_nine);
+				TextView tvSortAgeDesc = orderbyDialog.FindViewById<TextView>(Resource.Id.ten_eeleven);
+				TextView tvSortAgeAsc = orderbyDialog.FindViewById<TextView>(Resource.Id.twelve_thirteen);
+				TextView tvSortDiscountDesc = orderbyDialog.FindViewById<TextView>(Resource.Id.fourteen_fifteen);
+				TextView tvSortTimeAsc = orderbyDialog.FindViewById<TextView>(Resource.Id.sixteen_one);
 		
 
 				// The dialog variable is assigned at Create before Show, so it is set by the time
 				// any of these handlers can run.
-				tvaddPrice.Click += (sender, e) =>
+				tvSortDefault.Click += (sender, e) =>
 				{
 					// Puts the adapter back to the source list's order instead of applying a sort.
-					taskList.defaultvalue(loactiondatalist);
-					RunOnUiThread(() => taskList.NotifyDataSetChanged());
+					listAdapter.defaultvalue(loactiondatalist);
+					RunOnUiThread(() => listAdapter.NotifyDataSetChanged());
 					dialog.Dismiss();
 				};
-				tvCencal.Click+= (sender, e) =>
+				tvSortPriceDesc.Click+= (sender, e) =>
 				{
 					// OrderBy and OrderByDescending are stable, so listings with equal keys keep
 					// their copied order.
 					var totalList = mLists1.OrderByDescending(o => o.totalPrice).ToList();
-					taskList.Update(totalList);
-					RunOnUiThread(() => taskList.NotifyDataSetChanged());
+					listAdapter.Update(totalList);
+					RunOnUiThread(() => listAdapter.NotifyDataSetChanged());
 					dialog.Dismiss();
 				};
 
-				oderdownTotalPrice.Click += (sender, e) =>
+				tvSortPriceAsc.Click += (sender, e) =>
 				{
 					var totalupList = mLists1.OrderBy(o => o.totalPrice).ToList();
-					taskList.Update(totalupList);
-					RunOnUiThread(() => taskList.NotifyDataSetChanged());
+					listAdapter.Update(totalupList);
+					RunOnUiThread(() => listAdapter.NotifyDataSetChanged());
 					dialog.Dismiss();
 				};
 
-				odertotalPrice.Click += (sender, e) =>
+				tvSortSpaceDesc.Click += (sender, e) =>
 				{
 					var mainSpaceDown = mLists1.OrderByDescending(o => o.floorSpace).ToList();
-					taskList.Update(mainSpaceDown);
-					RunOnUiThread(() => taskList.NotifyDataSetChanged());
+					listAdapter.Update(mainSpaceDown);
+					RunOnUiThread(() => listAdapter.NotifyDataSetChanged());
 					dialog.Dismiss();
 				};
 
-				odermainSpace.Click += (sender, e) =>
+				tvSortSpaceAsc.Click += (sender, e) =>
 				{
 					var mainSpaceUp = mLists1.OrderBy(o => o.floorSpace).ToList();
-					taskList.Update(mainSpaceUp);
-					RunOnUiThread(() => taskList.NotifyDataSetChanged());
+					listAdapter.Update(mainSpaceUp);
+					RunOnUiThread(() => listAdapter.NotifyDataSetChanged());
 					dialog.Dismiss();
 				};
 
-				oderFans.Click += (sender, e) =>
+				tvSortAgeDesc.Click += (sender, e) =>
 				{
 					var DonwAge = mLists1.OrderByDescending(o => o.houseAge).ToList();
-					taskList.Update(DonwAge);
-					RunOnUiThread(() => taskList.NotifyDataSetChanged());
+					listAdapter.Update(DonwAge);
+					RunOnUiThread(() => listAdapter.NotifyDataSetChanged());
 					dialog.Dismiss();
 				};
-				oderhousing.Click += (sender, e) =>
+				tvSortAgeAsc.Click += (sender, e) =>
 				{
 					var upAge = mLists1.OrderBy(o => o.houseAge).ToList();
-					taskList.Update(upAge);
-					RunOnUiThread(() => taskList.NotifyDataSetChanged());
+					listAdapter.Update(upAge);
+					RunOnUiThread(() => listAdapter.NotifyDataSetChanged());
 					dialog.Dismiss();
 				};
 
-				odercauseAndprovide.Click += (sender, e) =>
+				tvSortDiscountDesc.Click += (sender, e) =>
 				{
 					var disDown = mLists1.OrderByDescending(o => o.discount).ToList();
-					taskList.Update(disDown);
-					RunOnUiThread(() => taskList.NotifyDataSetChanged());
+					listAdapter.Update(disDown);
+					RunOnUiThread(() => listAdapter.NotifyDataSetChanged());
 					dialog.Dismiss();
 				};
 
-				oderJul.Click += (sender, e) =>
+				tvSortTimeAsc.Click += (sender, e) =>
 				{
 					// This option sorts by updateTime in ascending order, oldest first.
-					var timedesc = mLists1.OrderBy(o => o.updateTime).ToList();
-					taskList.Update(timedesc);
-					RunOnUiThread(() => taskList.NotifyDataSetChanged());
+					var timeAsc = mLists1.OrderBy(o => o.updateTime).ToList();
+					listAdapter.Update(timeAsc);
+					RunOnUiThread(() => listAdapter.NotifyDataSetChanged());
 					dialog.Dismiss();
 				};
 				//点击的时候将其释放
@@ -192,16 +192,16 @@ namespace pelrilor.Droid
 			};
 			//自然地，需要从Java的ListView派生类生成MyListView的类
 			//这里是简化过的写法，使用匿名匿名回调函数
-			taskListView.Adapter = taskList;
+			listView.Adapter = listAdapter;
 			//加事件
-			if(taskListView != null){
-				taskListView.ItemClick += (sender, e) =>
+			if(listView != null){
+				listView.ItemClick += (sender, e) =>
 				{
 					//挑出的positon
 					int index = e.Position;
 
 					// The adapter's rows are in the order shown (sorted or not).
-					string Id = taskList.GetItem(index).ToString();
+					string Id = listAdapter.GetItem(index).ToString();
 					Console.WriteLine("name:" + e.Position.ToString());
                     Intent intent = new Intent(this, typeof(ASHouseDetailActivity));
 					intent.PutExtra("HouseID", Id);

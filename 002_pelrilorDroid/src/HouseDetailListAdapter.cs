@@ -151,13 +151,11 @@ namespace pelrilor.Droid
                 // left unchanged.
                 if (images.Count > 1)
                 {
-                    string imgURL = images[1];
-                    holder.imageView.SetImage(imgURL);
+                    holder.imageView.SetImage(images[1]);
                 }
                 else if (images.Count > 0)
                 {
-                    string imgURL = images[0];
-                    holder.imageView.SetImage(imgURL);
+                    holder.imageView.SetImage(images[0]);
                 }
 
                 return v;
@@ -347,11 +345,11 @@ namespace pelrilor.Droid
                             strSex = "女";
                         }
 
-                        // The device id is sent as the phone-model argument to the appointment
+                        // The device id is sent as the deviceID argument of the appointment
                         // request.
-                        string phoneModel = ((MainApplication)((Activity)mContext).Application).GetDeviceId();
-                        ((MainApplication)(((Activity)activity).Application)).DoAppointmentRequest(
-                         reservation_holder.editTextName.Text, strSex, reservation_holder.editTextPhone.Text, phoneModel, mHouse.uid);
+                        string deviceID = ((MainApplication)((Activity)mContext).Application).GetDeviceId();
+                        ((MainApplication)activity.Application).DoAppointmentRequest(
+                         reservation_holder.editTextName.Text, strSex, reservation_holder.editTextPhone.Text, deviceID, mHouse.uid);
 
                         // The analytics event is reported after the request is handed off and
                         // carries the same name, phone and listing uid.
@@ -392,7 +390,7 @@ namespace pelrilor.Droid
                     Activity activity = (Activity)mContext;
                     if (isFromMessage)
                     {
-                        (holder.viewPager as View).LayoutParameters = new LinearLayout.LayoutParams(-1, 750);
+                        holder.viewPager.LayoutParameters = new LinearLayout.LayoutParams(-1, 750);
                         var houseDetailNotifyArray = ((MainApplication)(activity.Application)).mHouseDetailNotifyArray;
 
                         List<ASNotification> listData = new List<ASNotification>(houseDetailNotifyArray);
@@ -621,10 +619,9 @@ namespace pelrilor.Droid
                 holder.buttonVRLink.Visibility = ViewStates.Gone;
                 if (groupPosition == 1)
                 {
-                    string havevr = mHouse.vr;
                     // mHouse.vr must not be null here. The default ASHbHouse is used until
                     // SetChildData is called.
-                    if (havevr.Equals("有"))
+                    if (mHouse.vr.Equals("有"))
                     {
                         holder.buttonVRLink.Visibility = ViewStates.Visible;
                         holder.buttonVRLink.Enabled = (mVRLink != String.Empty);

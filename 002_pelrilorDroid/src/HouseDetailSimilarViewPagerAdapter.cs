@@ -154,10 +154,10 @@ namespace pelrilor.Droid
                     ASHbHouse hbHouse = mHbArray[position] as ASHbHouse;
                     holder.imageView.SetImage(hbHouse.thumbnail);
                     holder.textViewTitle.Text = hbHouse.name;
-                    holder.textViewTotalPrice.Text = Convert.ToString(hbHouse.totalPrice);
+                    holder.textViewTotalPrice.Text = hbHouse.totalPrice;
                     holder.textViewAddress.Text = hbHouse.address;
-                    holder.textViewSpace.Text = "建坪 " + Convert.ToString(hbHouse.floorSpace);
-                    holder.textViewHouseAge.Text = "屋齡 " + Convert.ToString(hbHouse.houseAge);
+                    holder.textViewSpace.Text = "建坪 " + hbHouse.floorSpace;
+                    holder.textViewHouseAge.Text = "屋齡 " + hbHouse.houseAge;
                     holder.textViewLayout.Text = "格局 " + hbHouse.layout;
                     convertView.Click += delegate
                     {

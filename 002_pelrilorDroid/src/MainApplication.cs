@@ -125,9 +125,6 @@ namespace pelrilor.Droid
 			// true. It turns false only when the activity being stopped is still the current one,
 			// which happens when the app goes to the background.
 			mIsAppForeground = activity != Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity;
-
-			Activity oldact = activity;
-			Activity curact = Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity;
 		}
 
 		public void ShowInfoAlert(Context context, string message)
@@ -1067,9 +1064,8 @@ namespace pelrilor.Droid
 			//安卓 ID, 需先在 AndroidManifest.xml 加上 android.permission.READ_PHONE_STATE 權限， 並且安裝時，要申請通過 READ_PHONE_STATE 權限
 			if (checkSelfPermission(Android.Manifest.Permission.ReadPhoneState) == true)
 			{
-				TelephonyManager mTelephonyMgr = (TelephonyManager)GetSystemService(Android.Content.Context.TelephonyService);
-				string szImei = Android.Provider.Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Android.Provider.Settings.Secure.AndroidId);
-				result += "&deviceid=" + szImei;
+				string androidId = Android.Provider.Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Android.Provider.Settings.Secure.AndroidId);
+				result += "&deviceid=" + androidId;
 			}
 			else
 				result += "&deviceid=unknown";
@@ -1110,9 +1106,7 @@ namespace pelrilor.Droid
 
 			ICryptoTransform Transform = RijndaelCipher.CreateDecryptor();
 
-			string cipherText = Encoding.UTF8.GetString(Transform.TransformFinalBlock(SrcData, 0, SrcData.Length));
-
-			return cipherText;
+			return Encoding.UTF8.GetString(Transform.TransformFinalBlock(SrcData, 0, SrcData.Length));
 		}
 
 		public bool IsNetworkAvailable()
@@ -1392,11 +1386,10 @@ namespace pelrilor.Droid
 				//Only needtaiwan city and region
 				var geocoder = new Geocoder(this, Locale.TraditionalChinese);
 				var addressList = await geocoder.GetFromLocationAsync(latlng.Latitude, latlng.Longitude, 1);
-				var address = addressList;
 				// An empty result list makes this index throw. The catch then leaves county and
 				// region unchanged.
-				var county = address[0].AdminArea;
-				var region = address[0].Locality;
+				var county = addressList[0].AdminArea;
+				var region = addressList[0].Locality;
 
 				// The shared condition is updated even when send is false. Only the server upload
 				// depends on it.
@@ -1720,7 +1713,7 @@ namespace pelrilor.Droid
 			string deviceId = "";
 			//Android 8.0(Android O) 获取IMEI 和 SERIAL是未知
 			// Without the phone-state permission the IMEI can't be read either: the Android ID is used.
-			if ((int)Build.VERSION.SdkInt >= 26 || checkSelfPermission(Android.Manifest.Permission.ReadPhoneState) == false)
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.O || checkSelfPermission(Android.Manifest.Permission.ReadPhoneState) == false)
 				deviceId = Android.Provider.Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Android.Provider.Settings.Secure.AndroidId);
 			else
 			{

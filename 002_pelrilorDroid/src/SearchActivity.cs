@@ -50,9 +50,9 @@ namespace pelrilor.Droid
             var spinner8 = FindViewById<Spinner>(2131297048);
             var spinner9 = FindViewById<Spinner>(2131297049);
 
-            var spinner111 = FindViewById<Spinner>(2131297039);
-            var spinner211 = FindViewById<Spinner>(2131297040);
-            var spinner311 = FindViewById<Spinner>(2131297041);
+            var spinner10 = FindViewById<Spinner>(2131297039);
+            var spinner11 = FindViewById<Spinner>(2131297040);
+            var spinner12 = FindViewById<Spinner>(2131297041);
 
             var img1 = FindViewById<ImageView>(2131296628);
             var img2 = FindViewById<ImageView>(2131296629);
@@ -142,9 +142,9 @@ namespace pelrilor.Droid
 
 
 
-            // Spinners 3 to 9 and 111 to 311 each feed one search field through a matching
-            // handler. Their numbering does not follow the field order. For example, spinner111
-            // sets room2, and spinner211 and spinner311 set the building-age bounds.
+            // Spinners 3 to 9 and 10 to 12 each feed one search field through a matching
+            // handler. Their numbering does not follow the field order. For example, spinner10
+            // sets room2, and spinner11 and spinner12 set the building-age bounds.
             spinner3.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected3);
 
             var adapter3 = ArrayAdapter.CreateFromResource(
@@ -215,33 +215,33 @@ namespace pelrilor.Droid
 
 
 
-            spinner111.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected10);
+            spinner10.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected10);
 
             var adapter10 = ArrayAdapter.CreateFromResource(
                     this, 2130903059, Android.Resource.Layout.SimpleSpinnerItem);
 
             adapter10.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
-            spinner111.Adapter = adapter10;
+            spinner10.Adapter = adapter10;
 
 
 
-            spinner211.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected11);
+            spinner11.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected11);
 
             var adapter11 = ArrayAdapter.CreateFromResource(
                     this, 2130903060, Android.Resource.Layout.SimpleSpinnerItem);
 
             adapter11.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
-            spinner211.Adapter = adapter11;
+            spinner11.Adapter = adapter11;
 
 
 
-            spinner311.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected12);
+            spinner12.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected12);
 
             var adapter12 = ArrayAdapter.CreateFromResource(
                     this, 2130903061, Android.Resource.Layout.SimpleSpinnerItem);
 
             adapter12.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
-            spinner311.Adapter = adapter12;
+            spinner12.Adapter = adapter12;
 
         }
 
