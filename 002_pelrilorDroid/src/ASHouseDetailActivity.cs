@@ -683,14 +683,7 @@ namespace pelrilor.Droid
             // struck-through old price shows empty text.
             if (mHouse.prePrice != "")
             {
-                // Prices are expected as numbers followed by "萬元"; any other text (e.g. "面議")
-                // parses as 0.
-                float prePrice, totalPrice;
-                float.TryParse(mHouse.prePrice.Replace("萬元", ""), out prePrice);
-                float.TryParse(mHouse.totalPrice.Replace("萬元", ""), out totalPrice);
-                var discount = (prePrice - totalPrice) / prePrice;
-                // The badge shows the discount field taken straight from the listing, not the
-                // value computed on the line above.
+                // The badge shows the discount field taken straight from the listing.
                 discountTextView.Text = "-" + mHouse.discount + "%";
             }
             else

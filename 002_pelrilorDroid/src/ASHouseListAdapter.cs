@@ -241,16 +241,11 @@ namespace pelrilor.Droid
         }
 
         /// <summary>
-        /// Strips the 萬元 unit from both prices and parses them; a price that is not numeric
-        /// (e.g. "面議") parses as 0. The text returned is built from house.discount only, e.g. a
-        /// discount of 12 becomes "-12%".
+        /// The text returned is built from house.discount only, e.g. a discount of 12 becomes
+        /// "-12%".
         /// </summary>
         private string CalDiscount(ASHbHouse house)
         {
-            float preValue, value;
-            float.TryParse(house.prePrice.Replace("萬元", ""), out preValue);
-            float.TryParse(house.totalPrice.Replace("萬元", ""), out value);
-
             return "-" + house.discount + "%";
         }
 
